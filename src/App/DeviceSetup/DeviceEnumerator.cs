@@ -1,0 +1,230 @@
+using System;
+
+using Custom.CeScannerAPI;
+
+using System.Runtime.InteropServices;
+using Microsoft.Win32;
+using Nini.Ini;
+
+namespace App.DeviceSetup
+{
+    /// <summary>
+    /// Summary description for DeviceEnumerator.
+    /// </summary>
+    internal sealed partial class DeviceEnumerator
+    {
+        //device information
+        private struct SP_DEVINFO_DATA
+        {
+            public uint cbSize;
+            public Guid ClassGuid;
+            public uint DevInst;
+            public nint Reserved;
+        };
+
+        //device interface information
+        private struct SP_DEVICE_INTERFACE_DATA
+        {
+            public uint cbSize;
+            public Guid InterfaceClassGuid;
+            public uint Flags;
+            public nuint Reserved;
+        };
+
+        //device interface detail structure
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+        private struct SP_DEVICE_INTERFACE_DETAIL_DATA
+        {
+            public uint cbSize;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            public string DevicePath;
+        };
+
+        //device information function declarations
+        [DllImport("setupapi.dll", CharSet = CharSet.Auto)]
+        private static extern nint SetupDiGetClassDevs(ref Guid ClassGuid, nint Enumerator, nint hwndParent, uint Flags);
+
+        [DllImport("setupapi.dll", CharSet=CharSet.Auto, SetLastError=true)]
+        private static extern bool SetupDiEnumDeviceInterfaces(
+            nint DeviceInfoSet,                      //device set
+            ref SP_DEVINFO_DATA DeviceInfoData,      //DLLData
+            ref Guid InterfaceGuid,              //Guid
+            uint MemberIndex,                        //index
+            ref SP_DEVICE_INTERFACE_DATA DeviceInterfaceData);//interface data
+
+        [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        private static extern bool SetupDiEnumDeviceInterfaces(
+            nint DeviceInfoSet,                      //device set
+            nint DeviceInfoData,     //DLLData
+            ref Guid InterfaceGuid,              //Guid
+            uint MemberIndex,                        //index
+            ref SP_DEVICE_INTERFACE_DATA DeviceInterfaceData);
+
+        [Flags]
+        private enum DIGCF_FLAGS : uint
+        {
+            DIGCF_DEFAULT = 0x00000001,  // only valid with DIGCF_DEVICEINTERFACE
+            DIGCF_PRESENT = 0x00000002,
+            DIGCF_ALLCLASSES = 0x00000004,
+            DIGCF_PROFILE = 0x00000008,
+            DIGCF_DEVICEINTERFACE = 0x00000010,
+        }
+
+        [DllImport("setupapi.dll", SetLastError = true)]
+        private static extern bool SetupDiDestroyDeviceInfoList(
+           nint DeviceInfoSet);
+
+        //device information function definition for getting interface detail information
+        [DllImport("setupapi.dll", CharSet=CharSet.Auto, SetLastError=true)]
+        private static extern bool SetupDiGetDeviceInterfaceDetail(
+            nint DeviceInfoSet,                      //device set
+            ref SP_DEVICE_INTERFACE_DATA DeviceInterfaceData,  //interface data
+            ref SP_DEVICE_INTERFACE_DETAIL_DATA DeviceInterfaceDetailData, //detail data
+            uint DeviceInterfaceDetailDataSize,          //interface detail data
+            out uint DeviceInterfaceDetailDataRequired,      //detail data
+            ref SP_DEVINFO_DATA DeviceInfoData);           //DLLData
+
+        /** VID/PID string pattern */
+        private const string STR_VIDPID = "VID_";
+        /** PID string pattern in device string ID */
+        private const string STR_PID = "PID_";
+        /** MI string pattern in device string ID */
+        private const string STR_MI = "MI_";
+
+        [DllImport("setupapi.dll", CharSet = CharSet.Auto)]
+        private static extern int CM_Get_Device_ID(uint dnDevInst, nint Buffer,
+            int BufferLen, int ulFlags);
+
+        [DllImport("setupapi.dll")]
+        private static extern int CM_Get_Parent(out uint pdnDevInstRet,
+            uint dnDevInst, int ulFlags);
+
+        /**
+     * Searches for definite scanner among the connected devices.
+     * @param givenScanner Scanner the scanner model to look for
+     */
+        public static CeScannerAPIException.CeScannerAPIError ValidateScanner(
+            CeScannerAPI.Scanner givenScanner)
+        {
+            if (givenScanner == CeScannerAPI.Scanner.NONE)
+            {
+                return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
+            }
+            string devPath;
+            int divicesCnt;
+            ScannerDevice[] vidpids = null;
+
+            if (((int)givenScanner & 0x4000) != 0)
+            {
+                vidpids = FindHighSeriesDevices();
+            }
+            else if (((int)givenScanner & 0x100) != 0)
+            {
+                vidpids = FindMidSeriesDevices();
+            }
+            else
+            {
+                vidpids = FindStandardDevices();
+            }
+
+            if (vidpids.Length == 0)
+            {
+                return CeScannerAPIException.CeScannerAPIError.ERR_DEVICE_NOT_AVAILABLE;
+            }
+
+            devPath = ScannerCardData.ScannerCardDataPoint.DecodePointString(3, 846029266, null);
+
+            switch (givenScanner)
+            {
+                case CeScannerAPI.Scanner.SCAN216:
+                    devPath = ScannerDefaults.PrimaryLabel;
+                    break;
+                case CeScannerAPI.Scanner.SCAN216H300:
+                    devPath = ScannerDefaults.PrimaryTypeName;
+                    break;
+                case CeScannerAPI.Scanner.KUBEIISCANNERVP:
+                    devPath = ScannerDefaults.SecondaryLabel;
+                    break;
+                case CeScannerAPI.Scanner.KUBEIISCANNER:
+                    devPath = ScannerDefaults.TertiaryLabel;
+                    break;
+                case CeScannerAPI.Scanner.KUBEIISCANNER120:
+                    devPath = ScannerDefaults.TertiaryTypeName;
+                    break;
+                case CeScannerAPI.Scanner.KUBEIIISCANNER:
+                    devPath = ScannerDefaults.QuaternaryLabel;
+                    break;
+                case CeScannerAPI.Scanner.SCANNERA4COLOR:
+                    devPath = ScannerDefaults.QuinaryTypeName;
+                    break;
+                case CeScannerAPI.Scanner.SCANA4VOID:
+                    devPath = ScannerDefaults.QuinaryLabel;
+                    break;
+                case CeScannerAPI.Scanner.SCANA4SE:
+                    devPath = ScannerDefaults.QuaternaryKey;
+                    break;
+                case CeScannerAPI.Scanner.SCANNERA6:
+                    devPath = ScannerDefaults.SenaryKey;
+                    break;
+                case CeScannerAPI.Scanner.SCAN105:
+                    devPath = ScannerDefaults.SenaryTypeName;
+                    break;
+                default:
+                    return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
+            }
+
+            if (IniWriter.GetStringLength<string>(devPath, '˱', 680) == 0)
+            {
+                return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
+            }
+
+            for (divicesCnt = 0; divicesCnt < vidpids.Length;
+                 divicesCnt++)
+            {
+                if (ScannerCardData.StringMatches<string, string>(
+                        IniItem.NormalizeText<string>(devPath, 633, 'Ȕ'),
+                        IniItem.NormalizeText<string>(vidpids[divicesCnt].VidPid, 649, 'ˤ'),
+                        'Ⱦ', 526))
+                {
+                    return CeScannerAPIException.CeScannerAPIError.ERR_NO;
+                }
+            }
+
+
+            return CeScannerAPIException.CeScannerAPIError.ERR_DEVICE_NOT_FOUND;
+        }
+
+        /// <summary>
+        ///  Finds the devices of the given vid/pid in the first device class.
+        /// </summary>
+        private static ScannerDevice[] FindDevicesByFirstGuid(string vid, string pid)
+        {
+            string usbDevGUID = ScannerCardData.ScannerCardDataPoint.DecodePointString(6, 846030735, null);
+            Guid guid = new Guid(usbDevGUID);
+            ScannerDevice[] ret = FindDevices(vid, pid, guid);
+            return ret;
+        }
+
+	/// <summary>
+        ///  Finds the devices of the given vid/pid in the second device class.
+        /// </summary>
+        private static ScannerDevice[] FindDevicesBySecondGuid(string vid, string pid)
+        {
+            string usbDevGUID = ScannerCardData.DecodeTypeString(4, 1600852090, typeof(PropertyBinder));
+            Guid guid = new Guid(usbDevGUID);
+            return FindDevices(vid, pid, guid);
+        }
+
+/// <summary>
+        ///  Finds the devices of the given vid/pid in the third device class.
+        /// </summary>
+        private static ScannerDevice[] FindDevicesByThirdGuid(string vid, string pid)
+        {
+            string usbDevGUID = ScannerCardData.DecodeString(5, null, 46463187, 4);
+            Guid guid = new Guid(usbDevGUID);
+            return FindDevices(vid, pid, guid);
+        }
+
+        public ScannerDevice DefaultDevice = new ScannerDevice();
+    }
+}

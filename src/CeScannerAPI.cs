@@ -1,0 +1,529 @@
+namespace App.DeviceSetup
+{
+    using System;
+    using System.Drawing;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Drawing.Drawing2D;
+    using System.Runtime;
+    using System.Threading;
+
+    internal sealed partial class ImageTransforms
+    {
+        public const int RotationQuarter = 0x01;
+        public const int RotationNone = 0x00;
+        public static int ProcessedCount;
+        private static Comparison<int> intComparison;
+        private static Comparison<int> secondaryIntComparison;
+        private static Comparison<Point> pointComparison;
+
+        public ImageTransforms()
+        {
+        }
+
+        public static void TransformRegion(ref ImageData image, ReaderOptions options, int x, int y)
+        {
+        }
+
+        public static void FilterRegion(ref ImageData image, ReaderOptions options, int x, int y)
+        {
+        }
+
+        public static ImageData WrapBitmap(Bitmap a)
+        {
+            ImageData data = new ImageData();
+            data.Ⴜ(a);
+            return data;
+        }
+
+        public static Bitmap RotateBitmap(Bitmap a, double angle, bool stretch, bool matchResolution)
+        {
+            if (stretch)
+            {
+                int stretchedHeight = (int)(Nini.Ini.IniDocument.Ⴍ<Image>(a, '͓', 774) * 1.016);
+                Bitmap stretched = new Bitmap(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ĝ', 329), stretchedHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'Ä', 162));
+                using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(stretched, 'ʒ', 724))
+                {
+                    Custom.CeScannerAPI.ScannerCardData.ႥႥ<Graphics>(graphics, InterpolationMode.NearestNeighbor, 961, 'υ');
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ႥႣ<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ɼ', 552), stretchedHeight, 'ɤ', 579);
+                }
+                Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 118, 73), 240, 227);
+                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 66, 39);
+                a = GdiBitmapOps.CloneBitmap(stretched);
+            }
+            if (matchResolution)
+            {
+                int scaledHeight = (int)(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ί', 991) * Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 233, 215) / Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 606, 609));
+                Bitmap scaled = new Bitmap(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ø', 172), scaledHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'ɸ', 542));
+                using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(scaled, '\u0089', 207))
+                {
+                    Custom.CeScannerAPI.ScannerCardData.ႥႥ<Graphics>(graphics, InterpolationMode.NearestNeighbor, 735, '˛');
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ႥႣ<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ϡ', 948), scaledHeight, '\u0019', 62);
+                }
+                Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 392, 438), 156, 143);
+                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 470, 435);
+                a = GdiBitmapOps.CloneBitmap(scaled);
+            }
+            int width = (int)Math.Sqrt((double)(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Χ', 1011) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ǝ', 393) + Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ę', 333) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ģ', 375)));
+            int height = width;
+            Bitmap rotated = new Bitmap(width, height);
+            using (Graphics graphics = Graphics.FromImage(rotated))
+            {
+                float degrees = (float)angle;
+                while (degrees < 0f)
+                {
+                    degrees += 360f;
+                }
+                graphics.TranslateTransform((float)(rotated.Width / 2), (float)(rotated.Height / 2));
+                graphics.RotateTransform(degrees);
+                graphics.TranslateTransform((float)(-rotated.Width / 2), (float)(-rotated.Height / 2));
+                graphics.DrawImage(a, (width - a.Width) / 2, (height - a.Height) / 2, a.Width, a.Height);
+            }
+            return rotated;
+        }
+
+        private static bool HasEnoughDarkPixels(ImageData image, byte[] pixels, ScanSettings2.ScanRegion region, int width, int height, int offsetX, int offsetY, ref int darkCount, ref int totalCount, int thresholdPercent)
+        {
+            int left = region.Ⴐ;
+            int top = region.Ⴗ;
+            top += offsetY;
+            left += offsetX;
+            darkCount = 0;
+            totalCount = 0;
+            for (int y = top; y < top + height; y++)
+            {
+                for (int x = left; x < left + width; x++)
+                {
+                    if (x <= 0 || y <= 0)
+                    {
+                        continue;
+                    }
+                    totalCount++;
+                    if (pixels[y * image.Quality + x] == 0)
+                    {
+                        darkCount++;
+                    }
+                }
+            }
+            return darkCount * 100 / totalCount > thresholdPercent;
+        }
+
+        private static int CompareInts(int a, int b)
+        {
+            if (a == b)
+            {
+                return 0;
+            }
+            if (a < b)
+            {
+                return -1;
+            }
+            if (a > b)
+            {
+                return 1;
+            }
+            return 0;
+        }
+
+        private static int CompareIntsAlternate(int a, int b)
+        {
+            if (a == b)
+            {
+                return 0;
+            }
+            if (a < b)
+            {
+                return -1;
+            }
+            if (a > b)
+            {
+                return 1;
+            }
+            return 0;
+        }
+
+        private static int ComparePoints(Point a, Point b)
+        {
+            if (Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref a, 'Û', 219) != Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref b, 'Í', 205))
+            {
+                if (Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref a, 'Ϩ', 1000) < Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref b, 'ε', 949))
+                {
+                    return -1;
+                }
+            }
+            if (a.X > b.X)
+            {
+                return 1;
+            }
+            return 0;
+        }
+
+        private sealed class RotationState
+        {
+            public ReaderOptions Region;
+            public ImageData Canvas;
+
+            public RotationState()
+            {
+            }
+        }
+
+        private sealed class RotationWorker
+        {
+            public RotationState Context;
+            public double FirstAngle;
+            public double SecondAngle;
+            public double ThirdAngle;
+            public double FourthAngle;
+
+            public RotationWorker()
+            {
+            }
+
+            public void StoreFirstAngle()
+            {
+                Context.Region.Timeout = ImageTransforms.Ⴗ(false, Context.Canvas, ref FirstAngle);
+            }
+
+            public void StoreSecondAngle()
+            {
+                Context.Region.Retries = ImageTransforms.Ⴄ(false, Context.Canvas, ref SecondAngle);
+            }
+
+            public void StoreThirdAngle()
+            {
+                Context.Region.Threshold = ImageTransforms.Ⴍ(false, Context.Canvas, ref ThirdAngle);
+            }
+
+            public void StoreFourthAngle()
+            {
+                Context.Region.Mode = ImageTransforms.Ⴐ(false, Context.Canvas, ref FourthAngle);
+            }
+        }
+    }
+
+    internal sealed class ScanSettings
+    {
+        private System.Collections.Generic.List<ScanSettings2> frames;
+        private HoughTransform houghTransform;
+        private static SynchronizedSlot syncSlot;
+        private Custom.CeScannerAPI.CeScannerAPI.CardOrientation[] orientations;
+        private bool isEnabled;
+        private int columns;
+        private int height;
+        private int leftMargin;
+        private int topMargin;
+        private bool isInverted;
+        private int threshold;
+        private bool isFlipped;
+        private int depth;
+        private bool isReversed;
+        private bool isRotated;
+        private bool isCompleted;
+        private int tolerance;
+        private int width;
+        private int rows;
+
+        public bool IsEnabled
+        {
+            get
+            {
+                return isEnabled;
+            }
+            set
+            {
+                isEnabled = value;
+            }
+        }
+
+        public int Columns
+        {
+            get
+            {
+                return columns;
+            }
+            set
+            {
+                columns = value;
+            }
+        }
+
+        public int Height
+        {
+            get
+            {
+                return height;
+            }
+            set
+            {
+                height = value;
+            }
+        }
+
+        public int LeftMargin
+        {
+            get
+            {
+                return leftMargin;
+            }
+            set
+            {
+                leftMargin = value;
+            }
+        }
+
+        public int TopMargin
+        {
+            get
+            {
+                return topMargin;
+            }
+            set
+            {
+                topMargin = value;
+            }
+        }
+
+        public bool IsInverted
+        {
+            get
+            {
+                return isInverted;
+            }
+            set
+            {
+                isInverted = value;
+            }
+        }
+
+        public int Threshold
+        {
+            get
+            {
+                return threshold;
+            }
+            set
+            {
+                threshold = value;
+            }
+        }
+
+        public bool IsFlipped
+        {
+            get
+            {
+                return isFlipped;
+            }
+            set
+            {
+                isFlipped = value;
+            }
+        }
+
+        public int Depth
+        {
+            get
+            {
+                return depth;
+            }
+            set
+            {
+                depth = value;
+            }
+        }
+
+        public bool IsReversed
+        {
+            get
+            {
+                return isReversed;
+            }
+            set
+            {
+                isReversed = value;
+            }
+        }
+
+        public bool IsRotated
+        {
+            get
+            {
+                return isRotated;
+            }
+            set
+            {
+                isRotated = value;
+            }
+        }
+
+        public bool IsCompleted
+        {
+            get
+            {
+                return isCompleted;
+            }
+            set
+            {
+                isCompleted = value;
+            }
+        }
+
+        public int Tolerance
+        {
+            get
+            {
+                return tolerance;
+            }
+            set
+            {
+                tolerance = value;
+            }
+        }
+
+        public int Width
+        {
+            get
+            {
+                return width;
+            }
+            set
+            {
+                width = value;
+            }
+        }
+
+        public int Rows
+        {
+            get
+            {
+                return rows;
+            }
+            set
+            {
+                rows = value;
+            }
+        }
+
+        public void SetOrientations(Custom.CeScannerAPI.CeScannerAPI.CardOrientation[] a)
+        {
+            orientations = a;
+        }
+
+        public void SetTolerance(int a)
+        {
+            Tolerance = a;
+        }
+
+        public void ResetFrames()
+        {
+            frames = new System.Collections.Generic.List<ScanSettings2>();
+        }
+
+        public int GetFrameCount()
+        {
+            return frames.Count;
+        }
+
+        static ScanSettings()
+        {
+        }
+
+        private sealed class ImageHolder
+        {
+            public Bitmap Image = null;
+            public object[] Items;
+            public ScanSettings Owner;
+
+            public ImageHolder()
+            {
+            }
+        }
+    }
+}
+namespace Nini.Util
+{
+    public class OrderedListEnumerator : System.Collections.IDictionaryEnumerator, System.Collections.IEnumerator
+    {
+        private System.Collections.ArrayList list;
+        internal static char[] CharTable;
+        private int index = -1;
+
+        internal OrderedListEnumerator(System.Collections.ArrayList a)
+        {
+            list = a;
+        }
+
+        object System.Collections.IEnumerator.Current
+        {
+            get
+            {
+                if (index < 0)
+                {
+                    throw new System.InvalidOperationException();
+                }
+                if (index >= Nini.Ini.IniSectionCollection.GetArrayListCount<System.Collections.ArrayList>(list, 59, 111))
+                {
+                    throw new System.InvalidOperationException();
+                }
+                return list[index];
+            }
+        }
+
+        public System.Collections.DictionaryEntry Current
+        {
+            get
+            {
+                if (index < 0)
+                {
+                    throw new System.InvalidOperationException();
+                }
+                if (index >= Nini.Ini.IniSectionCollection.GetArrayListCount<System.Collections.ArrayList>(list, 715, 671))
+                {
+                    throw new System.InvalidOperationException();
+                }
+                return (System.Collections.DictionaryEntry)list[index];
+            }
+        }
+
+        public System.Collections.DictionaryEntry Entry
+        {
+            get
+            {
+                return Current;
+            }
+        }
+
+        public object Key
+        {
+            get
+            {
+                System.Collections.DictionaryEntry entry = Entry;
+                return Nini.Ini.IniDocument.Ⴄ(ref entry, '6', 18);
+            }
+        }
+
+        public object Value
+        {
+            get
+            {
+                System.Collections.DictionaryEntry entry = Entry;
+                return Custom.CeScannerAPI.ScannerCardData.GetDictionaryValue(ref entry, 634, 595);
+            }
+        }
+
+        public bool MoveNext()
+        {
+            index++;
+            return index < Nini.Ini.IniSectionCollection.GetArrayListCount<System.Collections.ArrayList>(list, 22, 66);
+        }
+
+        public void Reset()
+        {
+            index = -1;
+        }
+
+        static OrderedListEnumerator()
+        {
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using Nini.Util;
+
+namespace Nini.Ini {
+	/// <summary>
+	/// Represents a collection of IniSection objects.
+	/// </summary>
+	public class IniSectionCollection : ICollection
+	{
+		IniDocument.SectionStore store;
+
+		/// <summary>
+		/// Initializes a new instance of the IniSectionCollection class.
+		/// </summary>
+		public IniSectionCollection() {
+			store = new IniDocument.SectionStore();
+			store.ci = new OrderedList();
+		}
+
+		/// <summary>
+		/// Gets one IniSection objects by index.
+		/// </summary>
+		public IniSection this[int index] {
+			get {
+				return (IniSection)store.ci[index];
+			}
+		}
+
+		/// <summary>
+		/// Gets one IniSection objects by its name.
+		/// </summary>
+		public IniSection this[string configName] {
+			get {
+				return (IniSection)store.ci[configName];
+			}
+		}
+
+		/// <summary>
+		/// Gets the number of IniSection objects.
+		/// </summary>
+		public int Count {
+			get {
+				return store.ci.Count;
+			}
+		}
+
+		/// <summary>
+		/// Gets the sync root.
+		/// </summary>		
+		public object SyncRoot {
+			get {
+				return store.ci.SyncRoot;
+			}
+		}
+
+		/// <summary>
+		/// Gets a value indicating whether this instance is synchronized.
+		/// </summary>
+		public bool IsSynchronized {
+			get {
+				return store.ci.IsSynchronized;
+			}
+		}
+
+		/// <summary>
+		/// Adds the specified IniSection.
+		/// </summary>
+		/// <param name="section">
+		/// The IniSection object to add.
+		/// </param>
+		public void Add(IniSection section) {
+			if (store.ci.Contains(section) == true)
+				throw new ArgumentException("There is already a section in the collection with this name");
+			
+			store.ci.Add(section.Name, section);
+		}
+
+		/// <summary>
+		/// Removes a section by its name.
+		/// </summary>
+		/// <param name="config">
+		/// The section name to remove.
+		/// </param>
+		public void Remove(string config) {
+			store.ci.Remove(config);
+		}
+		
+		/// <summary>
+		/// Copies the OrderedList to an array.
+		/// </summary>			
+		/// <param name="array">The destination array.</param>
+		/// <param name="index">
+		/// The index in the destination array.
+		/// </param>
+		public void CopyTo(Array array, int index) {
+			store.ci.CopyTo(array, index);
+		}
+
+		/// <summary>
+		/// Copies the OrderedList to an IniDocumentSection array.
+		/// </summary>					
+		/// <param name="array">The destination array.</param>
+		/// <param name="index">
+		/// The index in the destination array.
+		/// </param>
+		public void CopyTo(IniSection[] array, int index) {
+			((ICollection)store.ci).CopyTo((Array)array, index);
+		}
+
+		/// <summary>
+		/// Gets the IEnumerator for the IniDocument.
+		/// </summary>
+		/// <returns>
+		/// The IEnumerator.
+		/// </returns>
+		public IEnumerator GetEnumerator() {	
+			return store.ci.GetEnumerator();
+		}
+
+		[StructLayout(LayoutKind.Auto)]
+		internal struct IniToken {
+			internal IniType Kind;
+			internal string Text;
+		}
+	}
+}
