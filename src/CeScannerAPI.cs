@@ -84,8 +84,8 @@ namespace App.DeviceSetup
 
         private static bool HasEnoughDarkPixels(ImageData image, byte[] pixels, ScanSettings2.ScanRegion region, int width, int height, int offsetX, int offsetY, ref int darkCount, ref int totalCount, int thresholdPercent)
         {
-            int left = region.Ⴐ;
-            int top = region.Ⴗ;
+            int left = region.Left;
+            int top = region.Top;
             top += offsetY;
             left += offsetX;
             darkCount = 0;
@@ -106,6 +106,61 @@ namespace App.DeviceSetup
                 }
             }
             return darkCount * 100 / totalCount > thresholdPercent;
+        }
+
+        public static int FindTopEdge(bool a, ImageData image, ref double angle)
+        {
+            return FindEdge(image, true, false, ref angle);
+        }
+
+        public static int FindBottomEdge(bool a, ImageData image, ref double angle)
+        {
+            return FindEdge(image, true, true, ref angle);
+        }
+
+        public static int FindLeftEdge(bool a, ImageData image, ref double angle)
+        {
+            return FindEdge(image, false, false, ref angle);
+        }
+
+        public static int FindRightEdge(bool a, ImageData image, ref double angle)
+        {
+            return FindEdge(image, false, true, ref angle);
+        }
+
+        // First line (row when rows, else column) holding a dark byte, scanned from the start or the end
+        // (then the line after it); angle: the edge's slope in degrees, from where it is met in each half.
+        private static int FindEdge(ImageData image, bool rows, bool fromEnd, ref double angle)
+        {
+            int lines = rows ? image.Depth : image.Quality;
+            int span = rows ? image.Quality : image.Depth;
+            int[] met = new int[] { -1, -1 };
+            int edge = -1;
+            for (int n = 0; n < lines && (met[0] < 0 || met[1] < 0); n++)
+            {
+                int line = fromEnd ? lines - 1 - n : n;
+                for (int i = 0; i < span; i++)
+                {
+                    int index = rows ? line * image.Quality + i : i * image.Quality + line;
+                    if (image.Bytes[index] == 0 && met[i * 2 / span] < 0)
+                    {
+                        met[i * 2 / span] = line;
+                        if (edge < 0)
+                        {
+                            edge = line;
+                        }
+                    }
+                }
+            }
+            if (met[0] >= 0 && met[1] >= 0)
+            {
+                angle = Math.Atan2(met[1] - met[0], span / 2.0) * 180.0 / Math.PI;
+            }
+            if (edge < 0)
+            {
+                return fromEnd ? lines : 0;
+            }
+            return fromEnd ? edge + 1 : edge;
         }
 
         private static int CompareInts(int a, int b)
@@ -182,22 +237,22 @@ namespace App.DeviceSetup
 
             public void StoreFirstAngle()
             {
-                Context.Region.Timeout = ImageTransforms.Ⴗ(false, Context.Canvas, ref FirstAngle);
+                Context.Region.Timeout = ImageTransforms.FindTopEdge(false, Context.Canvas, ref FirstAngle);
             }
 
             public void StoreSecondAngle()
             {
-                Context.Region.Retries = ImageTransforms.Ⴄ(false, Context.Canvas, ref SecondAngle);
+                Context.Region.Retries = ImageTransforms.FindBottomEdge(false, Context.Canvas, ref SecondAngle);
             }
 
             public void StoreThirdAngle()
             {
-                Context.Region.Threshold = ImageTransforms.Ⴍ(false, Context.Canvas, ref ThirdAngle);
+                Context.Region.Threshold = ImageTransforms.FindRightEdge(false, Context.Canvas, ref ThirdAngle);
             }
 
             public void StoreFourthAngle()
             {
-                Context.Region.Mode = ImageTransforms.Ⴐ(false, Context.Canvas, ref FourthAngle);
+                Context.Region.Mode = ImageTransforms.FindLeftEdge(false, Context.Canvas, ref FourthAngle);
             }
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
+using System.Threading.Tasks;
 using App.DeviceSetup;
 
 namespace Custom.CeScannerAPI
@@ -117,6 +119,30 @@ namespace Custom.CeScannerAPI
         public CeScannerAPIError CErrorCode
         {
             get { return errorCode; }
+        }
+
+        #endregion
+
+        #region helpers
+
+        internal static Graphics CreateGraphics<T>(Image image, char a, int b)
+        {
+            return Graphics.FromImage(image);
+        }
+
+        internal static int GetPointAxis(ref Point point, char a, int b)
+        {
+            return ((a ^ b) == 0) ? point.X : point.Y;
+        }
+
+        internal static void RunActionsInParallel(Action[] actions, char a, int b)
+        {
+            Parallel.Invoke(actions);
+        }
+
+        internal static bool IsExistingFileOrEmpty<T>(string text, int a, int b)
+        {
+            return string.IsNullOrEmpty(text);
         }
 
         #endregion

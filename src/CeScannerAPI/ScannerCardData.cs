@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 namespace Custom.CeScannerAPI {
@@ -132,6 +136,21 @@ namespace Custom.CeScannerAPI {
 				internal IniWriterContext() {
 				}
 			}
+			internal static string DecodePointString(int a, int b, object c) {
+				return ScannerCardData.strings[a ^ b];
+			}
+			internal static double ComputeMathValue(double a, char b, int c) {
+				return ((b ^ c) == 84) ? Math.Cos(a) : Math.Sin(a);
+			}
+			internal static void ႥႣ<T, U>(Graphics a, Image b, int x, int y, int width, int height, char c, int d) {
+				a.DrawImage(b, x, y, width, height);
+			}
+			internal static void DisposeImage<T>(Image a, int b, int c) {
+				a.Dispose();
+			}
+			internal static string ConvertToString<T>(object a, int b, char c) {
+				return a.ToString();
+			}
 			[StructLayout(LayoutKind.Auto)]
 			internal struct CardRecord {
 				internal int CardId;
@@ -150,6 +169,57 @@ namespace Custom.CeScannerAPI {
 			internal int BlackPixelCount;
 			internal double Percentage2;
 			internal bool IsIntoStandardDeviation2;
+		}
+		private static readonly Dictionary<int, string> strings = new Dictionary<int, string> {
+			{ 846029265, "" },
+			{ 846030016, "*" },
+			{ 846030221, "Only 1 or 8 bits per pixel are supported" },
+			{ 46463694, "bitsPerPixel" },
+			{ 846030700, @"HKEY_CURRENT_USER\SOFTWARE\Custom\CeScannerAPI\App. settings" },
+			{ 46463355, "Settings" },
+			{ 46463896, "EdgePoints" },
+			{ 846030729, "{A5DCBF10-6530-11D2-901F-00C04FB951ED}" },
+			{ 1600852094, "{28D78FAD-5A12-11D1-AE5B-0000F803A8C2}" },
+			{ 46463191, "{6BDD1FC6-810F-11D0-BEC7-08002BE2092F}" },
+			//product ids: placeholders
+			{ 846031276, "VID_0DD4&PID_0216" },
+			{ 1600855760, "VID_0DD4&PID_0217" },
+			{ 46462511, "VID_0DD4&PID_0200" },
+			{ 1600855769, "VID_0DD4&PID_0120" },
+			{ 46462516, "VID_0DD4&PID_0300" },
+			{ 1600855746, "VID_0DD4&PID_0A40" },
+			{ 46462525, "VID_0DD4&PID_0A41" },
+			{ 846031269, "VID_0DD4&PID_0A42" },
+			{ 846031194, "VID_0DD4&PID_0A60" },
+			{ 1600855755, "VID_0DD4&PID_0105" }
+		};
+		internal static string DecodeString(int a, object b, int c, int d) {
+			return strings[c ^ d];
+		}
+		internal static string DecodeTypeString(int a, int b, Type c) {
+			return strings[a ^ b];
+		}
+		internal static void ႥႥ<T>(Graphics a, InterpolationMode b, int c, char d) {
+			a.InterpolationMode = b;
+		}
+		internal static object GetDictionaryValue(ref DictionaryEntry a, int b, int c) {
+			return a.Value;
+		}
+		internal static int IndexOfString<T, U>(string a, string b, int c, int d) {
+			//registry names ignore case (Mono's registry keeps them in lower case)
+			return a.IndexOf(b, StringComparison.OrdinalIgnoreCase);
+		}
+		internal static bool StringMatches<T, U>(string a, string b, char c, int d) {
+			return string.Equals(a, b);
+		}
+		internal static bool PropertiesDiffer<T, U>(PropertyInfo a, PropertyInfo b, int c, char d) {
+			return a != b;
+		}
+		internal static Type GetPropertyType<T>(PropertyInfo a, char b, int c) {
+			return a.PropertyType;
+		}
+		internal static bool IsArrayOrGeneric<T>(Type a, int b, int c) {
+			return a.IsGenericType;
 		}
 		internal int SpareCounterA;
 		internal int SpareCounterB;

@@ -225,6 +225,82 @@ namespace App.DeviceSetup
             return FindDevices(vid, pid, guid);
         }
 
+        /** Custom's USB vendor id */
+        private const string STR_VID = "0DD4";
+
+        /// <summary>
+        ///  Finds the standard series devices, among the USB devices.
+        /// </summary>
+        private static ScannerDevice[] FindStandardDevices()
+        {
+            return FindDevicesByFirstGuid(STR_VIDPID + STR_VID, STR_PID);
+        }
+
+        /// <summary>
+        ///  Finds the mid series devices, among the USB printer interfaces.
+        /// </summary>
+        private static ScannerDevice[] FindMidSeriesDevices()
+        {
+            return FindDevicesBySecondGuid(STR_VIDPID + STR_VID, STR_PID);
+        }
+
+        /// <summary>
+        ///  Finds the high series devices, among the still image interfaces.
+        /// </summary>
+        private static ScannerDevice[] FindHighSeriesDevices()
+        {
+            return FindDevicesByThirdGuid(STR_VIDPID + STR_VID, STR_PID);
+        }
+
+        /// <summary>
+        ///  Finds the present devices of the given vid/pid among the interfaces of the given class.
+        /// </summary>
+        private static ScannerDevice[] FindDevices(string vid, string pid, Guid guid)
+        {
+            var ret = new System.Collections.Generic.List<ScannerDevice>();
+            nint devInfoSet = SetupDiGetClassDevs(ref guid, 0, 0, (uint)(DIGCF_FLAGS.DIGCF_PRESENT | DIGCF_FLAGS.DIGCF_DEVICEINTERFACE));
+            nint buffer = Marshal.AllocHGlobal(1024);
+            SP_DEVICE_INTERFACE_DATA interfaceData = new SP_DEVICE_INTERFACE_DATA();
+            interfaceData.cbSize = (uint)Marshal.SizeOf(interfaceData);
+
+            for (uint index = 0; SetupDiEnumDeviceInterfaces(devInfoSet, 0, ref guid, index, ref interfaceData); index++)
+            {
+                SP_DEVINFO_DATA devInfoData = new SP_DEVINFO_DATA();
+                devInfoData.cbSize = (uint)Marshal.SizeOf(devInfoData);
+                SP_DEVICE_INTERFACE_DETAIL_DATA detailData = new SP_DEVICE_INTERFACE_DETAIL_DATA();
+                detailData.cbSize = (uint)(IntPtr.Size == 8 ? 8 : 4 + Marshal.SystemDefaultCharSize);
+                uint required;
+                if (!SetupDiGetDeviceInterfaceDetail(devInfoSet, ref interfaceData, ref detailData, (uint)Marshal.SizeOf(detailData), out required, ref devInfoData))
+                {
+                    continue;
+                }
+
+                // instance id of the device, or of its parent for an interface of a composite device
+                uint devInst = devInfoData.DevInst;
+                CM_Get_Device_ID(devInst, buffer, 512, 0);
+                string deviceId = Marshal.PtrToStringAuto(buffer);
+                if (deviceId.Contains(STR_MI))
+                {
+                    CM_Get_Parent(out devInst, devInst, 0);
+                    CM_Get_Device_ID(devInst, buffer, 512, 0);
+                    deviceId = Marshal.PtrToStringAuto(buffer);
+                }
+
+                int vidIdx = deviceId.IndexOf(vid);
+                int pidIdx = deviceId.IndexOf(pid);
+                if (vidIdx >= 0 && pidIdx > vidIdx)
+                {
+                    ScannerDevice device = new ScannerDevice();
+                    device.VidPid = deviceId.Substring(vidIdx, pidIdx + STR_PID.Length + 4 - vidIdx);
+                    ret.Add(device);
+                }
+            }
+
+            Marshal.FreeHGlobal(buffer);
+            SetupDiDestroyDeviceInfoList(devInfoSet);
+            return ret.ToArray();
+        }
+
         public ScannerDevice DefaultDevice = new ScannerDevice();
     }
 }

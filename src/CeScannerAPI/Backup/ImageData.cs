@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 
 namespace App.DeviceSetup
 {
@@ -116,6 +118,31 @@ namespace App.DeviceSetup
 			{
 				options = value;
 			}
+		}
+
+		/// <summary>
+		/// Wraps the bitmap: one byte a pixel, row after row, 0 where it is dark, 255 elsewhere.
+		/// </summary>
+		public void Ⴜ(Bitmap a)
+		{
+			Image = a;
+			Quality = a.Width;
+			Depth = a.Height;
+			BitmapData bitmapData = a.LockBits(new Rectangle(0, 0, a.Width, a.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			byte[] pixels = new byte[bitmapData.Stride * a.Height];
+			Marshal.Copy(bitmapData.Scan0, pixels, 0, pixels.Length);
+			a.UnlockBits(bitmapData);
+			Bytes = new byte[Quality * Depth];
+			for (int y = 0; y < Depth; y++)
+			{
+				for (int x = 0; x < Quality; x++)
+				{
+					int offset = y * bitmapData.Stride + x * 4;
+					double gray = 0.114 * pixels[offset] + 0.587 * pixels[offset + 1] + 0.299 * pixels[offset + 2];
+					Bytes[y * Quality + x] = (byte)((gray < 127) ? 0 : 255);
+				}
+			}
+			Length = Bytes.Length;
 		}
 
 		public double Result

@@ -1,7 +1,11 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Nini.Util;
+using Microsoft.Win32;
 
 namespace Nini.Ini {
 	/// <summary>
@@ -71,7 +75,7 @@ namespace Nini.Ini {
 		/// The IniSection object to add.
 		/// </param>
 		public void Add(IniSection section) {
-			if (store.ci.Contains(section) == true)
+			if (store.ci.Contains(section.Name) == true)
 				throw new ArgumentException("There is already a section in the collection with this name");
 			
 			store.ci.Add(section.Name, section);
@@ -117,6 +121,34 @@ namespace Nini.Ini {
 		/// </returns>
 		public IEnumerator GetEnumerator() {	
 			return store.ci.GetEnumerator();
+		}
+
+		internal static PixelFormat GetPixelFormat<T> (Image image, char a, int b) {
+			return image.PixelFormat;
+		}
+
+		internal static float GetImageResolution<T> (Image image, int a, int b) {
+			return ((a ^ b) == 62) ? image.HorizontalResolution : image.VerticalResolution;
+		}
+
+		internal static void ႤႨ<T> (Bitmap bitmap, float x, float y, int a, int b) {
+			bitmap.SetResolution (x, y);
+		}
+
+		internal static int GetArrayListCount<T> (ArrayList list, int a, int b) {
+			return list.Count;
+		}
+
+		internal static object GetRegistryValue<T, U, V> (string keyName, string valueName, object defaultValue, int a, int b) {
+			return Registry.GetValue (keyName, valueName, defaultValue);
+		}
+
+		internal static string GetKeyName<T> (RegistryKey key, int a, int b) {
+			return key.Name;
+		}
+
+		internal static PropertyInfo GetPropertyInfo<T, U> (Type type, string name, char a, int b) {
+			return type.GetProperty (name);
 		}
 
 		[StructLayout(LayoutKind.Auto)]

@@ -85,5 +85,15 @@ namespace Nini.Util
         {
             get{ return parameters[param]; }
         }
+
+        internal static double RoundValue(double value, int a, char b)
+        {
+            return Math.Round(value);
+        }
+
+        internal static Type GetObjectType<T>(object target, int a, char b)
+        {
+            return target.GetType();
+        }
     }
 }

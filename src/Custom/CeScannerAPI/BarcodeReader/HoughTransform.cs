@@ -362,6 +362,52 @@ namespace App.DeviceSetup
             return accumulator;
         }
 
+        private HoughTransform.ScanParameters[] FindPeakLines(int a, int[] b, int c, int d, int e, int f)
+        {
+            List<HoughTransform.ScanParameters> list = new List<HoughTransform.ScanParameters>();
+            for (int distance = 0; distance < d; distance++)
+            {
+                for (int m = 0; m < c; m++)
+                {
+                    int votes = b[distance * c + m];
+                    bool peak = votes >= a;
+                    for (int dy = -1; dy <= 1 && peak; dy++)
+                    {
+                        for (int dx = -1; dx <= 1 && peak; dx++)
+                        {
+                            int y = distance + dy;
+                            int x = m + dx;
+                            if (y >= 0 && y < d && x >= 0 && x < c && b[y * c + x] > votes)
+                            {
+                                peak = false;
+                            }
+                        }
+                    }
+                    if (peak)
+                    {
+                        HoughTransform.ScanParameters line = new HoughTransform.ScanParameters();
+                        line.Angle = m * this.angleStep;
+                        line.Limit = votes;
+                        list.Add(line);
+                    }
+                }
+            }
+            return list.ToArray();
+        }
+
+        private static float ComputeSkewAngle(HoughTransform.ScanParameters[] a, int b, int c)
+        {
+            double sum = 0.0;
+            int votes = 0;
+            foreach (HoughTransform.ScanParameters line in a)
+            {
+                double nearest = Math.Round(line.Angle / 90.0) * 90.0;
+                sum += (line.Angle - nearest) * line.Limit;
+                votes += line.Limit;
+            }
+            return (votes == 0) ? 0f : (float)(sum / votes);
+        }
+
         private static int ComparePoints(Point a, Point b)
         {
             int result;
