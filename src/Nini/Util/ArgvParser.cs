@@ -24,14 +24,14 @@ namespace Nini.Util
 		/// </example>
 		public ArgvParser(string args)
 		{
-			string pattern = @"--(?<param>[^\s=]+)(=(?<long>"")(?<value>[^""]*)""|='(?<short>)(?<value>[^']*)'|=(?<none>)(?<value>[^\s]*)|!(?<param>[^\s]+)!|(?<long>"")(?<value>[^""]*)""|(?<short>)'(?<value>[^']*)'|(?<none>)(?<value>[^-\s]*))?";
+			string pattern = @"-{1,2}(?<param>[^\s=]+)(=(?<long>"")(?<value>[^""]*)""|='(?<short>)(?<value>[^']*)'|=(?<none>)(?<value>[^\s]*)|!(?<param>[^\s]+)!|\s+(?<long>"")(?<value>[^""]*)""|\s+(?<short>)'(?<value>[^']*)'|(?<none>)(?<value>[^-\s]*))?";
 
 			MatchCollection mc = new Regex(pattern, RegexOptions.Compiled).Matches(args);
-			string[] args2 = new string[mc.Count - 1];
+			string[] args2 = new string[mc.Count];
 
-			for (int i = 1; i < mc.Count; ++i)
+			for (int i = 0; i < mc.Count; ++i)
 			{
-				args2[i - 1] = mc[i].Value.Trim();
+				args2[i] = mc[i].Value.Trim();
 			}
 
 			Parse(args2);
@@ -52,7 +52,7 @@ namespace Nini.Util
 		{
             parameters = new StringDictionary();
 
-            Regex splitter = new Regex(@"^-{1,2}|=|:", RegexOptions.Compiled);
+            Regex splitter = new Regex(@"^-{1,2}(?<param>[^=:\s]+)([=:\s]\s*(?<value>.*))?$", RegexOptions.Compiled);
 
             char[] quotes = {'"', '\''};
             string parameter = null;
