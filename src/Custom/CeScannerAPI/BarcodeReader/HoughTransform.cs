@@ -331,7 +331,7 @@ namespace App.DeviceSetup
                     bool flag;
                     int num13 = m / this.stepsPerDegree;
                     if ((num13 > h - ScannerDefaults.DefaultPort && num13 < h + ScannerDefaults.DefaultPort)
-                        || (num13 > 180.0 - (h - ScannerDefaults.DefaultPort) && num13 < 180.0 - (h + ScannerDefaults.DefaultPort)))
+                        || (num13 > 180.0 - (h + ScannerDefaults.DefaultPort) && num13 < 180.0 - (h - ScannerDefaults.DefaultPort)))
                     {
                         flag = num13 <= g
                             || (num13 >= 90 - g && num13 <= 90 + g)
