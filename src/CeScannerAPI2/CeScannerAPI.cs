@@ -646,10 +646,10 @@ namespace App.DeviceSetup
                     System.Threading.Monitor.Enter(source, ref lockTaken);
                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(0, 0, source.Width, source.Height);
                     copy = new System.Drawing.Bitmap(bounds.Width, bounds.Height, source.PixelFormat);
-                    copy.SetResolution(source.HorizontalResolution, source.VerticalResolution);
                     System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(copy);
                     graphics.DrawImage(source, bounds);
                     graphics.Dispose();
+                    copy.SetResolution(source.HorizontalResolution, source.VerticalResolution);
                 }
 
                 finally
