@@ -66,13 +66,7 @@ namespace CeScannerAPI.Tests
         [Fact]
         public void CropCutsTheContentOutWithAMarginClampedToTheImage()
         {
-            var image = new Bitmap(600, 400);
-            using (var graphics = Graphics.FromImage(image))
-            {
-                graphics.Clear(Color.White);
-                graphics.FillRectangle(Brushes.Black, 3, 80, 592, 170);
-            }
-            image.SetResolution(300, 300);
+            Bitmap image = ImageTransformsTests.Paper(600, 400, new Rectangle(3, 80, 592, 170));
             ScaleSettings.SetScale(600, 400);
             int marginX = 600 / ScaleSettings.ScaledOffsetZ, marginY = 400 / ScaleSettings.ScaledOffsetZ;
             int x = -1, y = -1;

@@ -7,15 +7,23 @@ namespace CeScannerAPI.Tests
 {
     public class ImageTransformsTests
     {
-        [Fact]
-        public void WrappedBitmapIsDarkExactlyWhereTheImageIsDark()
+        // white paper with one black rectangle
+        internal static Bitmap Paper(int width, int height, Rectangle black)
         {
-            var image = new Bitmap(40, 30);
+            var image = new Bitmap(width, height);
+            image.SetResolution(300, 300);
             using (var graphics = Graphics.FromImage(image))
             {
                 graphics.Clear(Color.White);
-                graphics.FillRectangle(Brushes.Black, 5, 7, 10, 4);
+                graphics.FillRectangle(Brushes.Black, black);
             }
+            return image;
+        }
+
+        [Fact]
+        public void WrappedBitmapIsDarkExactlyWhereTheImageIsDark()
+        {
+            Bitmap image = Paper(40, 30, new Rectangle(5, 7, 10, 4));
             image.SetPixel(30, 20, Color.FromArgb(120, 120, 120));
             image.SetPixel(31, 20, Color.FromArgb(135, 135, 135));
 
@@ -32,17 +40,11 @@ namespace CeScannerAPI.Tests
                 }
             }
         }
-    
 
         [Fact]
         public void RotationTurnsTheImageAboutTheCentreOfASquareOfTheDiagonal()
         {
-            var image = new Bitmap(100, 60);
-            using (var graphics = Graphics.FromImage(image))
-            {
-                graphics.Clear(Color.White);
-                graphics.FillRectangle(Brushes.Black, 78, 8, 5, 5);
-            }
+            Bitmap image = Paper(100, 60, new Rectangle(78, 8, 5, 5));
 
             Bitmap rotated = ImageTransforms.RotateBitmap(image, 30, false, false);
 
