@@ -16,13 +16,13 @@ namespace App.DeviceSetup
     /// </summary>
     internal sealed class AppSettings
     {
-        private const string REGISTRY_PATH =
+        internal const string REGISTRY_PATH =
           @"HKEY_CURRENT_USER\SOFTWARE\Custom\CeScannerAPI\App. settings";
 
         //constants being used at windows registry maintenance
         private const string REGISTRY_BASE_PATH = @"HKEY_CURRENT_USER";
         private const string BASE_PATH = @"SOFTWARE\Custom\CeScannerAPI\App. settings";
-        private const string SETTINGS_KEY = "Settings";
+        internal const string SETTINGS_KEY = "Settings";
 
         private int m_settingValue;
         public int SettingValue
