@@ -81,6 +81,31 @@ namespace CeScannerAPI.Tests
             Assert.Equal(Color.White.ToArgb(), image.GetPixel(2, marginY - 1).ToArgb());
         }
 
+        // in a domain of its own: the scale's first call, as a program's first 200 x 200 scan makes it
+        [Fact]
+        public void CropOfTheFirst200PixelScanKeepsItsMargin()
+        {
+            AppDomain domain = AppDomain.CreateDomain("first scan", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(CropFirst200PixelScan);
+                Assert.Equal(new Point(50 - 200 / 31, 80 - 200 / 31), domain.GetData("origin"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void CropFirst200PixelScan()
+        {
+            Bitmap image = ImageTransformsTests.Paper(200, 200, new Rectangle(50, 80, 100, 40));
+            ScaleSettings.SetScale(200, 200);
+            int x = -1, y = -1;
+            new HoughTransform(20).CropBitmap(ref image, ref x, ref y);
+            AppDomain.CurrentDomain.SetData("origin", new Point(x, y));
+        }
+
         [Fact]
         public void BinarizeBlackensAMostlyBlackFirstRowOverAWhiteSecondRow()
         {

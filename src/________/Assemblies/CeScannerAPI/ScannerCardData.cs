@@ -245,8 +245,8 @@ namespace App.DeviceSetup {
     private static int _BaseSizeA = 2;
     private static int _BaseSizeB = 1;
     private static int _BaseSizeC = 1;
-    public static float LastWidth = 200f;
-    public static float LastHeight = 200f;
+    public static float LastWidth = 0f;
+    public static float LastHeight = 0f;
     private static int _ScaledWidth;
     private static int _ScaledDepth;
     private static int _ScaledLeft;
