@@ -50,6 +50,7 @@ namespace App.DeviceSetup
                 Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 118, 73), 240, 227);
                 Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 66, 39);
                 a = GdiBitmapOps.CloneBitmap(stretched);
+                stretched.Dispose();
             }
             if (matchResolution)
             {
@@ -63,6 +64,7 @@ namespace App.DeviceSetup
                 Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 392, 438), 156, 143);
                 Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 470, 435);
                 a = GdiBitmapOps.CloneBitmap(scaled);
+                scaled.Dispose();
             }
             int width = (int)Math.Sqrt((double)(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Χ', 1011) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ǝ', 393) + Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ę', 333) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ģ', 375)));
             int height = width;
@@ -78,6 +80,10 @@ namespace App.DeviceSetup
                 graphics.RotateTransform(degrees);
                 graphics.TranslateTransform((float)(-rotated.Width / 2), (float)(-rotated.Height / 2));
                 graphics.DrawImage(a, (width - a.Width) / 2, (height - a.Height) / 2, a.Width, a.Height);
+            }
+            if (stretch || matchResolution)
+            {
+                a.Dispose();
             }
             return rotated;
         }
