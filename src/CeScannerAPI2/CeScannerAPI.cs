@@ -264,7 +264,7 @@ namespace App.DeviceSetup
 
             System.Drawing.Imaging.PixelFormat format = bitmap.PixelFormat;
 
-            if (format == System.Drawing.Imaging.PixelFormat.Format1bppIndexed)
+            if ((format & System.Drawing.Imaging.PixelFormat.Indexed) != 0)
             {
                 format = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
             }

@@ -93,6 +93,12 @@ namespace CeScannerAPI.Tests
             AssertPixel(image, 0, 0, 0, 0, 0);
             AssertPixel(image, 1, 0, 127, 127, 127);
             AssertPixel(image, 3, 0, 255, 255, 255);
+
+            var indexed = new Bitmap(2, 1, PixelFormat.Format8bppIndexed);
+            Color first = indexed.GetPixel(0, 0);
+            GdiBitmapOps.ResizeBilinear(ref indexed, 4, 1);
+            Assert.Equal(PixelFormat.Format24bppRgb, indexed.PixelFormat);
+            AssertPixel(indexed, 3, 0, first.R, first.G, first.B);
         }
 
         [Fact]
