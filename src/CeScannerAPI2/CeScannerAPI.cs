@@ -318,6 +318,7 @@ namespace App.DeviceSetup
             }
 
             bitmap = CloneBitmap(resized);
+            resized.Dispose();
         }
 
         public static void InvertColors(ref System.Drawing.Bitmap bitmap)
