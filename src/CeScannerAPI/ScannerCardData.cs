@@ -142,7 +142,7 @@ namespace Custom.CeScannerAPI {
 			internal static double ComputeMathValue(double a, char b, int c) {
 				return ((b ^ c) == 84) ? Math.Cos(a) : Math.Sin(a);
 			}
-			internal static void ႥႣ<T, U>(Graphics a, Image b, int x, int y, int width, int height, char c, int d) {
+			internal static void DrawImage<T, U>(Graphics a, Image b, int x, int y, int width, int height, char c, int d) {
 				a.DrawImage(b, x, y, width, height);
 			}
 			internal static void DisposeImage<T>(Image a, int b, int c) {
@@ -199,7 +199,7 @@ namespace Custom.CeScannerAPI {
 		internal static string DecodeTypeString(int a, int b, Type c) {
 			return strings[a ^ b];
 		}
-		internal static void ႥႥ<T>(Graphics a, InterpolationMode b, int c, char d) {
+		internal static void SetInterpolationMode<T>(Graphics a, InterpolationMode b, int c, char d) {
 			a.InterpolationMode = b;
 		}
 		internal static object GetDictionaryValue(ref DictionaryEntry a, int b, int c) {

@@ -123,7 +123,7 @@ namespace App.DeviceSetup
 		/// <summary>
 		/// Wraps the bitmap: one byte a pixel, row after row, 0 where it is dark, 255 elsewhere.
 		/// </summary>
-		public void Ⴜ(Bitmap a)
+		public void Wrap(Bitmap a)
 		{
 			Image = a;
 			Quality = a.Width;

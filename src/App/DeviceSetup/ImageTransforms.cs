@@ -32,7 +32,7 @@ namespace App.DeviceSetup
         public static ImageData WrapBitmap(Bitmap a)
         {
             ImageData data = new ImageData();
-            data.Ⴜ(a);
+            data.Wrap(a);
             return data;
         }
 
@@ -40,33 +40,33 @@ namespace App.DeviceSetup
         {
             if (stretch)
             {
-                int stretchedHeight = (int)(Nini.Ini.IniDocument.Ⴍ<Image>(a, '͓', 774) * 1.016);
-                Bitmap stretched = new Bitmap(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ĝ', 329), stretchedHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'Ä', 162));
+                int stretchedHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, '͓', 774) * 1.016);
+                Bitmap stretched = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ĝ', 329), stretchedHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'Ä', 162));
                 using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(stretched, 'ʒ', 724))
                 {
-                    Custom.CeScannerAPI.ScannerCardData.ႥႥ<Graphics>(graphics, InterpolationMode.NearestNeighbor, 961, 'υ');
-                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ႥႣ<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ɼ', 552), stretchedHeight, 'ɤ', 579);
+                    Custom.CeScannerAPI.ScannerCardData.SetInterpolationMode<Graphics>(graphics, InterpolationMode.NearestNeighbor, 961, 'υ');
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ɼ', 552), stretchedHeight, 'ɤ', 579);
                 }
-                Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 118, 73), 240, 227);
+                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 118, 73), 240, 227);
                 Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 66, 39);
                 a = GdiBitmapOps.CloneBitmap(stretched);
                 stretched.Dispose();
             }
             if (matchResolution)
             {
-                int scaledHeight = (int)(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ί', 991) * Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 233, 215) / Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 606, 609));
-                Bitmap scaled = new Bitmap(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ø', 172), scaledHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'ɸ', 542));
+                int scaledHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ί', 991) * Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 233, 215) / Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 606, 609));
+                Bitmap scaled = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ø', 172), scaledHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'ɸ', 542));
                 using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(scaled, '\u0089', 207))
                 {
-                    Custom.CeScannerAPI.ScannerCardData.ႥႥ<Graphics>(graphics, InterpolationMode.NearestNeighbor, 735, '˛');
-                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ႥႣ<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ϡ', 948), scaledHeight, '\u0019', 62);
+                    Custom.CeScannerAPI.ScannerCardData.SetInterpolationMode<Graphics>(graphics, InterpolationMode.NearestNeighbor, 735, '˛');
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ϡ', 948), scaledHeight, '\u0019', 62);
                 }
-                Nini.Ini.IniSectionCollection.ႤႨ<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 392, 438), 156, 143);
+                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 392, 438), 156, 143);
                 Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 470, 435);
                 a = GdiBitmapOps.CloneBitmap(scaled);
                 scaled.Dispose();
             }
-            int width = (int)Math.Sqrt((double)(Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Χ', 1011) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'ǝ', 393) + Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ę', 333) * Nini.Ini.IniDocument.Ⴍ<Image>(a, 'Ģ', 375)));
+            int width = (int)Math.Sqrt((double)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Χ', 1011) * Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ǝ', 393) + Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ę', 333) * Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ģ', 375)));
             int height = width;
             Bitmap rotated = new Bitmap(width, height);
             using (Graphics graphics = Graphics.FromImage(rotated))

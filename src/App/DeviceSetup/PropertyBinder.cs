@@ -28,13 +28,13 @@ namespace App.DeviceSetup
 			{
 				return;
 			}
-			if (!IniDocument.ႨႤ<PropertyInfo>(property, 915, 'β'))
+			if (!IniDocument.CanWrite<PropertyInfo>(property, 915, 'β'))
 			{
 				return;
 			}
 			Type propertyType = ScannerCardData.GetPropertyType<PropertyInfo>(property, 'į', 262);
 			if (ScannerCardData.IsArrayOrGeneric<Type>(propertyType, 481, 450)
-				&& IniSection.Ⴄ<Type, Type>(IniWriter.ႤႭ<Type>(propertyType, 'h', '}'), typeof(Nullable<>), '·', 191))
+				&& IniSection.IsSameType<Type, Type>(IniWriter.GetGenericTypeDefinition<Type>(propertyType, 'h', '}'), typeof(Nullable<>), '·', 191))
 			{
 				if ((object)value == null
 					|| string.IsNullOrWhiteSpace(ScannerCardData.ScannerCardDataPoint.ConvertToString<object>(value, 764, 'ʫ')))

@@ -20,15 +20,15 @@ namespace Nini.Ini {
 			internal OrderedList ci;
 		}
 
-		internal static int Ⴍ<T> (Image image, char a, int b) {
+		internal static int GetImageDimension<T> (Image image, char a, int b) {
 			return ((a ^ b) == 84) ? image.Width : image.Height;
 		}
 
-		internal static object Ⴄ (ref DictionaryEntry entry, char a, int b) {
+		internal static object GetEntryKey (ref DictionaryEntry entry, char a, int b) {
 			return entry.Key;
 		}
 
-		internal static bool ႨႤ<T> (PropertyInfo property, int a, char b) {
+		internal static bool CanWrite<T> (PropertyInfo property, int a, char b) {
 			return property.CanWrite;
 		}
 	}

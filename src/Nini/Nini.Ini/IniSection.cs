@@ -27,7 +27,7 @@ namespace Nini.Ini {
 			return key.OpenSubKey (name);
 		}
 
-		internal static bool Ⴄ<T, U> (Type left, Type right, char a, int b) {
+		internal static bool IsSameType<T, U> (Type left, Type right, char a, int b) {
 			return left == right;
 		}
 	}

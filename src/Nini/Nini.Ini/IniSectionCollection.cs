@@ -131,7 +131,7 @@ namespace Nini.Ini {
 			return ((a ^ b) == 62) ? image.HorizontalResolution : image.VerticalResolution;
 		}
 
-		internal static void ႤႨ<T> (Bitmap bitmap, float x, float y, int a, int b) {
+		internal static void SetResolution<T> (Bitmap bitmap, float x, float y, int a, int b) {
 			bitmap.SetResolution (x, y);
 		}
 

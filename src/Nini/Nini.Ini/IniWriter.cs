@@ -25,7 +25,7 @@ namespace Nini.Ini {
 			return text.Length;
 		}
 
-		internal static Type ႤႭ<T> (Type type, char a, char b) {
+		internal static Type GetGenericTypeDefinition<T> (Type type, char a, char b) {
 			return type.GetGenericTypeDefinition ();
 		}
 	}

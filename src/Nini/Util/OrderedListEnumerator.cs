@@ -56,7 +56,7 @@ namespace Nini.Util
             get
             {
                 System.Collections.DictionaryEntry entry = Entry;
-                return Nini.Ini.IniDocument.Ⴄ(ref entry, '6', 18);
+                return Nini.Ini.IniDocument.GetEntryKey(ref entry, '6', 18);
             }
         }
 
