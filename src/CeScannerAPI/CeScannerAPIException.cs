@@ -69,7 +69,7 @@ namespace Custom.CeScannerAPI
             errorCode = ceError;
             errorDescription = message;
 
-            StatusLogger.FlushSecondaryEntries(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, errorDescription));
+            StatusLogger.WriteEntry(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, errorDescription));
         }
 
         public CeScannerAPIException(CeScannerAPIError ceError)
@@ -81,7 +81,7 @@ namespace Custom.CeScannerAPI
 
             errorCode = ceError;
 
-            StatusLogger.FlushSecondaryEntries(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, MiscHelpers.GetDescription(ceError)));
+            StatusLogger.WriteEntry(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, MiscHelpers.GetDescription(ceError)));
         }
 
         public CeScannerAPIException(CeScannerAPIError ceError, string strErrorDescription)
@@ -92,7 +92,7 @@ namespace Custom.CeScannerAPI
 
             errorCode = ceError;
 
-            StatusLogger.FlushSecondaryEntries(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, MiscHelpers.GetDescription(ceError)));
+            StatusLogger.WriteEntry(StatusLogger.GetCallerMethodName(), StatusLogger.LevelErrorOnly, String.Format("{0} : {1}", ceError, MiscHelpers.GetDescription(ceError)));
         }
 
         public CeScannerAPIException(CeScannerAPIException cse)
@@ -140,7 +140,7 @@ namespace Custom.CeScannerAPI
             Parallel.Invoke(actions);
         }
 
-        internal static bool IsExistingFileOrEmpty<T>(string text, int a, int b)
+        internal static bool IsNullOrEmpty<T>(string text, int a, int b)
         {
             return string.IsNullOrEmpty(text);
         }

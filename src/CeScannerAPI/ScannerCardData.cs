@@ -218,7 +218,7 @@ namespace Custom.CeScannerAPI {
 		internal static Type GetPropertyType<T>(PropertyInfo a, char b, int c) {
 			return a.PropertyType;
 		}
-		internal static bool IsArrayOrGeneric<T>(Type a, int b, int c) {
+		internal static bool IsGenericType<T>(Type a, int b, int c) {
 			return a.IsGenericType;
 		}
 		internal int SpareCounterA;

@@ -215,10 +215,10 @@ namespace CeScannerAPI.Tests
         [Fact]
         public void ThresholdComparisons()
         {
-            Assert.False(GdiBitmapOps.IsDarkerThan(126));
-            Assert.True(GdiBitmapOps.IsDarkerThan(127));
-            Assert.True(GdiBitmapOps.IsNotDarker(126));
-            Assert.False(GdiBitmapOps.IsNotDarker(127));
+            Assert.False(GdiBitmapOps.IsLight(126));
+            Assert.True(GdiBitmapOps.IsLight(127));
+            Assert.True(GdiBitmapOps.IsDark(126));
+            Assert.False(GdiBitmapOps.IsDark(127));
         }
 
         [Fact]

@@ -723,7 +723,7 @@ namespace App.DeviceSetup
                             {
                                 if (index > 0)
                                 {
-                                    if (IsDarkerThan(buffer[index], 127))
+                                    if (IsLight(buffer[index], 127))
                                     {
                                         matches++;
                                     }
@@ -746,7 +746,7 @@ namespace App.DeviceSetup
             return false;
         }
 
-        public static bool IsDarkerThan(byte value, byte threshold = 127)
+        public static bool IsLight(byte value, byte threshold = 127)
         {
             byte current = value;
             byte limit = threshold;
@@ -762,9 +762,9 @@ namespace App.DeviceSetup
             }
         }
 
-        public static bool IsNotDarker(byte value, byte threshold = 127)
+        public static bool IsDark(byte value, byte threshold = 127)
         {
-            return !IsDarkerThan(value, threshold);
+            return !IsLight(value, threshold);
         }
 
         public static byte MinChannel()

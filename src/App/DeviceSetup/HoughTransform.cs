@@ -55,12 +55,12 @@ namespace App.DeviceSetup
                     byte value = array[offset + j];
                     if (i == 0)
                     {
-                        if (!GdiBitmapOps.IsDarkerThan(value, 127))
+                        if (!GdiBitmapOps.IsLight(value, 127))
                         {
                             num++;
                         }
                     }
-                    else if (GdiBitmapOps.IsDarkerThan(value, 127))
+                    else if (GdiBitmapOps.IsLight(value, 127))
                     {
                         num2++;
                     }
@@ -186,7 +186,7 @@ namespace App.DeviceSetup
                     {
                         HoughTransform.ScanRun run = array2[i];
                         byte b2 = array[stride * i + j * num];
-                        if (!GdiBitmapOps.IsDarkerThan(b2, 127))
+                        if (!GdiBitmapOps.IsLight(b2, 127))
                         {
                             if (run.Color == 16777215)
                             {
@@ -195,7 +195,7 @@ namespace App.DeviceSetup
                         }
                         int mirrored = a.Width - 1 - j;
                         b2 = array[stride * i + mirrored * num];
-                        if (!GdiBitmapOps.IsDarkerThan(b2, 127))
+                        if (!GdiBitmapOps.IsLight(b2, 127))
                         {
                             if (run.Label == -1)
                             {
@@ -241,7 +241,7 @@ namespace App.DeviceSetup
                     {
                         HoughTransform.ScanRun run = array3[l];
                         byte b2 = array[stride * k + l * num];
-                        if (!GdiBitmapOps.IsDarkerThan(b2, 127))
+                        if (!GdiBitmapOps.IsLight(b2, 127))
                         {
                             if (run.Color == 16777215)
                             {
@@ -250,7 +250,7 @@ namespace App.DeviceSetup
                         }
                         int mirrored = a.Height - 1 - k;
                         b2 = array[stride * mirrored + l * num];
-                        if (!GdiBitmapOps.IsDarkerThan(b2, 127))
+                        if (!GdiBitmapOps.IsLight(b2, 127))
                         {
                             if (run.Label == -1)
                             {

@@ -22,7 +22,7 @@ namespace App.DeviceSetup
 			string hash = ComputeHash(bitmap);
 			if (string.CompareOrdinal(hash, storedHash) == 0)
 			{
-				value = ReadStoredHash();
+				value = ReadStoredValue();
 				return true;
 			}
 			return false;
@@ -37,7 +37,7 @@ namespace App.DeviceSetup
 			Interlocked.Exchange(ref lockFlag, Unlocked);
 		}
 
-		public static double ReadStoredHash()
+		public static double ReadStoredValue()
 		{
 			double result = 0d;
 			SpinWait.SpinUntil(() => Interlocked.CompareExchange(ref lockFlag, Locked, Unlocked) == Unlocked);

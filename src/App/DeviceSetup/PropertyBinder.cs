@@ -18,7 +18,7 @@ namespace App.DeviceSetup
 			{
 				return;
 			}
-			if (CeScannerAPIException.IsExistingFileOrEmpty<string>(propertyName, 917, 967))
+			if (CeScannerAPIException.IsNullOrEmpty<string>(propertyName, 917, 967))
 			{
 				return;
 			}
@@ -33,7 +33,7 @@ namespace App.DeviceSetup
 				return;
 			}
 			Type propertyType = ScannerCardData.GetPropertyType<PropertyInfo>(property, 'į', 262);
-			if (ScannerCardData.IsArrayOrGeneric<Type>(propertyType, 481, 450)
+			if (ScannerCardData.IsGenericType<Type>(propertyType, 481, 450)
 				&& IniSection.IsSameType<Type, Type>(IniWriter.GetGenericTypeDefinition<Type>(propertyType, 'h', '}'), typeof(Nullable<>), '·', 191))
 			{
 				if ((object)value == null

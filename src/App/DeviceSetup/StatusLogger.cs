@@ -18,7 +18,7 @@ namespace App.DeviceSetup
         //0: nothing is written
         public static int MinimumLevel = 0;
 
-        public static void FlushSecondaryEntries(string method, int level, string message)
+        public static void WriteEntry(string method, int level, string message)
         {
             if (level <= MinimumLevel)
             {
