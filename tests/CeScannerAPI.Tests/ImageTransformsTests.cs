@@ -29,8 +29,8 @@ namespace CeScannerAPI.Tests
 
             ImageData data = ImageTransforms.WrapBitmap(image);
 
-            Assert.Equal(40, data.Quality);
-            Assert.Equal(30, data.Depth);
+            Assert.Equal(40, data.Width);
+            Assert.Equal(30, data.Height);
             for (int y = 0; y < 30; y++)
             {
                 for (int x = 0; x < 40; x++)

@@ -114,8 +114,8 @@ namespace App.DeviceSetup
 				new Action(tracker.UpdateLeft)
 			};
             Custom.CeScannerAPI.CeScannerAPIException.RunActionsInParallel(actions, '\u001d', 102);
-            int num = tracker.Projection.Quality / ScaleSettings.ScaledOffsetZ;
-            int num2 = tracker.Projection.Depth / ScaleSettings.ScaledOffsetZ;
+            int num = tracker.Projection.Width / ScaleSettings.ScaledOffsetZ;
+            int num2 = tracker.Projection.Height / ScaleSettings.ScaledOffsetZ;
             tracker.left -= num;
             if (tracker.left < 0)
             {
@@ -127,14 +127,14 @@ namespace App.DeviceSetup
                 tracker.top = 0;
             }
             tracker.right += num;
-            if (tracker.right > tracker.Projection.Quality)
+            if (tracker.right > tracker.Projection.Width)
             {
-                tracker.right = tracker.Projection.Quality;
+                tracker.right = tracker.Projection.Width;
             }
             tracker.bottom += num2;
-            if (tracker.bottom > tracker.Projection.Depth)
+            if (tracker.bottom > tracker.Projection.Height)
             {
-                tracker.bottom = tracker.Projection.Depth;
+                tracker.bottom = tracker.Projection.Height;
             }
             float dPIX = (float)a.HorizontalResolution;
             float dPIY = (float)a.VerticalResolution;

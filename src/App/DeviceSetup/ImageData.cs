@@ -14,9 +14,9 @@ namespace App.DeviceSetup
 
 		private int index;
 
-		private int depth;
+		private int height;
 
-		private int quality;
+		private int width;
 
 		private Bitmap image;
 
@@ -72,27 +72,27 @@ namespace App.DeviceSetup
 			}
 		}
 
-		public int Depth
+		public int Height
 		{
 			get
 			{
-				return depth;
+				return height;
 			}
 			set
 			{
-				depth = value;
+				height = value;
 			}
 		}
 
-		public int Quality
+		public int Width
 		{
 			get
 			{
-				return quality;
+				return width;
 			}
 			set
 			{
-				quality = value;
+				width = value;
 			}
 		}
 
@@ -126,20 +126,20 @@ namespace App.DeviceSetup
 		public void Wrap(Bitmap a)
 		{
 			Image = a;
-			Quality = a.Width;
-			Depth = a.Height;
+			Width = a.Width;
+			Height = a.Height;
 			BitmapData bitmapData = a.LockBits(new Rectangle(0, 0, a.Width, a.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			byte[] pixels = new byte[bitmapData.Stride * a.Height];
 			Marshal.Copy(bitmapData.Scan0, pixels, 0, pixels.Length);
 			a.UnlockBits(bitmapData);
-			Bytes = new byte[Quality * Depth];
-			for (int y = 0; y < Depth; y++)
+			Bytes = new byte[Width * Height];
+			for (int y = 0; y < Height; y++)
 			{
-				for (int x = 0; x < Quality; x++)
+				for (int x = 0; x < Width; x++)
 				{
 					int offset = y * bitmapData.Stride + x * 4;
 					double gray = 0.114 * pixels[offset] + 0.587 * pixels[offset + 1] + 0.299 * pixels[offset + 2];
-					Bytes[y * Quality + x] = (byte)((gray < 127) ? 0 : 255);
+					Bytes[y * Width + x] = (byte)((gray < 127) ? 0 : 255);
 				}
 			}
 			Length = Bytes.Length;

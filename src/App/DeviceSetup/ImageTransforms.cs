@@ -105,7 +105,7 @@ namespace App.DeviceSetup
                         continue;
                     }
                     totalCount++;
-                    if (pixels[y * image.Quality + x] == 0)
+                    if (pixels[y * image.Width + x] == 0)
                     {
                         darkCount++;
                     }
@@ -138,8 +138,8 @@ namespace App.DeviceSetup
         // (then the line after it); angle: the edge's slope in degrees, from where it is met in each half.
         private static int FindEdge(ImageData image, bool rows, bool fromEnd, ref double angle)
         {
-            int lines = rows ? image.Depth : image.Quality;
-            int span = rows ? image.Quality : image.Depth;
+            int lines = rows ? image.Height : image.Width;
+            int span = rows ? image.Width : image.Height;
             int[] met = new int[] { -1, -1 };
             int edge = -1;
             for (int n = 0; n < lines && (met[0] < 0 || met[1] < 0); n++)
@@ -147,7 +147,7 @@ namespace App.DeviceSetup
                 int line = fromEnd ? lines - 1 - n : n;
                 for (int i = 0; i < span; i++)
                 {
-                    int index = rows ? line * image.Quality + i : i * image.Quality + line;
+                    int index = rows ? line * image.Width + i : i * image.Width + line;
                     if (image.Bytes[index] == 0 && met[i * 2 / span] < 0)
                     {
                         met[i * 2 / span] = line;
@@ -232,33 +232,33 @@ namespace App.DeviceSetup
         private sealed class RotationWorker
         {
             public RotationState Context;
-            public double FirstAngle;
-            public double SecondAngle;
-            public double ThirdAngle;
-            public double FourthAngle;
+            public double TopAngle;
+            public double BottomAngle;
+            public double RightAngle;
+            public double LeftAngle;
 
             public RotationWorker()
             {
             }
 
-            public void StoreFirstAngle()
+            public void UpdateTop()
             {
-                Context.Region.Timeout = ImageTransforms.FindTopEdge(false, Context.Canvas, ref FirstAngle);
+                Context.Region.Top = ImageTransforms.FindTopEdge(false, Context.Canvas, ref TopAngle);
             }
 
-            public void StoreSecondAngle()
+            public void UpdateBottom()
             {
-                Context.Region.Retries = ImageTransforms.FindBottomEdge(false, Context.Canvas, ref SecondAngle);
+                Context.Region.Bottom = ImageTransforms.FindBottomEdge(false, Context.Canvas, ref BottomAngle);
             }
 
-            public void StoreThirdAngle()
+            public void UpdateRight()
             {
-                Context.Region.Threshold = ImageTransforms.FindRightEdge(false, Context.Canvas, ref ThirdAngle);
+                Context.Region.Right = ImageTransforms.FindRightEdge(false, Context.Canvas, ref RightAngle);
             }
 
-            public void StoreFourthAngle()
+            public void UpdateLeft()
             {
-                Context.Region.Mode = ImageTransforms.FindLeftEdge(false, Context.Canvas, ref FourthAngle);
+                Context.Region.Left = ImageTransforms.FindLeftEdge(false, Context.Canvas, ref LeftAngle);
             }
         }
     }

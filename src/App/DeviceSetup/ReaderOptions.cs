@@ -2,73 +2,73 @@ namespace App.DeviceSetup
 {
 	internal sealed class ReaderOptions
 	{
-		private int timeout;
+		private int top;
 
-		private int retries;
+		private int bottom;
 
-		private int threshold;
+		private int right;
 
-		private int mode;
+		private int left;
 
-		public int Timeout
+		public int Top
 		{
 			get
 			{
-				return this.timeout;
+				return this.top;
 			}
 			set
 			{
-				this.timeout = value;
+				this.top = value;
 			}
 		}
 
-		public int Retries
+		public int Bottom
 		{
 			get
 			{
-				return this.retries;
+				return this.bottom;
 			}
 			set
 			{
-				this.retries = value;
+				this.bottom = value;
 			}
 		}
 
-		public int Threshold
+		public int Right
 		{
 			get
 			{
-				return this.threshold;
+				return this.right;
 			}
 			set
 			{
-				this.threshold = value;
+				this.right = value;
 			}
 		}
 
-		public int Mode
+		public int Left
 		{
 			get
 			{
-				return this.mode;
+				return this.left;
 			}
 			set
 			{
-				this.mode = value;
+				this.left = value;
 			}
 		}
 
 		public ReaderOptions()
 		{
-			this.Timeout = (this.Retries = (this.Threshold = (this.Mode = 0)));
+			this.Top = (this.Bottom = (this.Right = (this.Left = 0)));
 		}
 
 		public ReaderOptions(ReaderOptions other)
 		{
-			this.Timeout = other.Timeout;
-			this.Retries = other.Retries;
-			this.Threshold = other.Threshold;
-			this.Mode = other.Mode;
+			this.Top = other.Top;
+			this.Bottom = other.Bottom;
+			this.Right = other.Right;
+			this.Left = other.Left;
 		}
 	}
 }
