@@ -110,80 +110,80 @@ namespace App.DeviceSetup
             {
                 return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
             }
-            string devPath;
-            int divicesCnt;
-            ScannerDevice[] vidpids = null;
+            string vidPid;
+            int deviceIndex;
+            ScannerDevice[] devices = null;
 
             if (((int)givenScanner & 0x4000) != 0)
             {
-                vidpids = FindHighSeriesDevices();
+                devices = FindHighSeriesDevices();
             }
             else if (((int)givenScanner & 0x100) != 0)
             {
-                vidpids = FindMidSeriesDevices();
+                devices = FindMidSeriesDevices();
             }
             else
             {
-                vidpids = FindStandardDevices();
+                devices = FindStandardDevices();
             }
 
-            if (vidpids.Length == 0)
+            if (devices.Length == 0)
             {
                 return CeScannerAPIException.CeScannerAPIError.ERR_DEVICE_NOT_AVAILABLE;
             }
 
-            devPath = ScannerCardData.ScannerCardDataPoint.DecodePointString(3, 846029266, null);
+            vidPid = ScannerCardData.ScannerCardDataPoint.DecodePointString(3, 846029266, null);
 
             switch (givenScanner)
             {
                 case CeScannerAPI.Scanner.SCAN216:
-                    devPath = ScannerDefaults.PrimaryLabel;
+                    vidPid = ScannerDefaults.Scan216VidPid;
                     break;
                 case CeScannerAPI.Scanner.SCAN216H300:
-                    devPath = ScannerDefaults.PrimaryTypeName;
+                    vidPid = ScannerDefaults.Scan216H300VidPid;
                     break;
                 case CeScannerAPI.Scanner.KUBEIISCANNERVP:
-                    devPath = ScannerDefaults.SecondaryLabel;
+                    vidPid = ScannerDefaults.KubeIIScannerVpVidPid;
                     break;
                 case CeScannerAPI.Scanner.KUBEIISCANNER:
-                    devPath = ScannerDefaults.TertiaryLabel;
+                    vidPid = ScannerDefaults.KubeIIScannerVidPid;
                     break;
                 case CeScannerAPI.Scanner.KUBEIISCANNER120:
-                    devPath = ScannerDefaults.TertiaryTypeName;
+                    vidPid = ScannerDefaults.KubeIIScanner120VidPid;
                     break;
                 case CeScannerAPI.Scanner.KUBEIIISCANNER:
-                    devPath = ScannerDefaults.QuaternaryLabel;
+                    vidPid = ScannerDefaults.KubeIIIScannerVidPid;
                     break;
                 case CeScannerAPI.Scanner.SCANNERA4COLOR:
-                    devPath = ScannerDefaults.QuinaryTypeName;
+                    vidPid = ScannerDefaults.ScannerA4ColorVidPid;
                     break;
                 case CeScannerAPI.Scanner.SCANA4VOID:
-                    devPath = ScannerDefaults.QuinaryLabel;
+                    vidPid = ScannerDefaults.ScanA4VoidVidPid;
                     break;
                 case CeScannerAPI.Scanner.SCANA4SE:
-                    devPath = ScannerDefaults.QuaternaryKey;
+                    vidPid = ScannerDefaults.ScanA4SeVidPid;
                     break;
                 case CeScannerAPI.Scanner.SCANNERA6:
-                    devPath = ScannerDefaults.SenaryKey;
+                    vidPid = ScannerDefaults.ScannerA6VidPid;
                     break;
                 case CeScannerAPI.Scanner.SCAN105:
-                    devPath = ScannerDefaults.SenaryTypeName;
+                    vidPid = ScannerDefaults.Scan105VidPid;
                     break;
                 default:
                     return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
             }
 
-            if (IniWriter.GetStringLength<string>(devPath, '˱', 680) == 0)
+            if (IniWriter.GetStringLength<string>(vidPid, '˱', 680) == 0)
             {
                 return CeScannerAPIException.CeScannerAPIError.ERR_PARAM_NOT_OK;
             }
 
-            for (divicesCnt = 0; divicesCnt < vidpids.Length;
-                 divicesCnt++)
+            for (deviceIndex = 0; deviceIndex < devices.Length;
+                 deviceIndex++)
             {
                 if (ScannerCardData.StringMatches<string, string>(
-                        IniItem.NormalizeText<string>(devPath, 633, 'Ȕ'),
-                        IniItem.NormalizeText<string>(vidpids[divicesCnt].VidPid, 649, 'ˤ'),
+                        IniItem.NormalizeText<string>(vidPid, 633, 'Ȕ'),
+                        IniItem.NormalizeText<string>(devices[deviceIndex].VidPid, 649, 'ˤ'),
                         'Ⱦ', 526))
                 {
                     return CeScannerAPIException.CeScannerAPIError.ERR_NO;
@@ -195,9 +195,9 @@ namespace App.DeviceSetup
         }
 
         /// <summary>
-        ///  Finds the devices of the given vid/pid in the first device class.
+        ///  Finds the devices of the given vid/pid among the USB devices.
         /// </summary>
-        private static ScannerDevice[] FindDevicesByFirstGuid(string vid, string pid)
+        private static ScannerDevice[] FindUsbDevices(string vid, string pid)
         {
             string usbDevGUID = ScannerCardData.ScannerCardDataPoint.DecodePointString(6, 846030735, null);
             Guid guid = new Guid(usbDevGUID);
@@ -206,22 +206,22 @@ namespace App.DeviceSetup
         }
 
 	/// <summary>
-        ///  Finds the devices of the given vid/pid in the second device class.
+        ///  Finds the devices of the given vid/pid among the USB printer interfaces.
         /// </summary>
-        private static ScannerDevice[] FindDevicesBySecondGuid(string vid, string pid)
+        private static ScannerDevice[] FindUsbPrinterDevices(string vid, string pid)
         {
-            string usbDevGUID = ScannerCardData.DecodeTypeString(4, 1600852090, typeof(PropertyBinder));
-            Guid guid = new Guid(usbDevGUID);
+            string printerGUID = ScannerCardData.DecodeTypeString(4, 1600852090, typeof(PropertyBinder));
+            Guid guid = new Guid(printerGUID);
             return FindDevices(vid, pid, guid);
         }
 
 /// <summary>
-        ///  Finds the devices of the given vid/pid in the third device class.
+        ///  Finds the devices of the given vid/pid among the still image interfaces.
         /// </summary>
-        private static ScannerDevice[] FindDevicesByThirdGuid(string vid, string pid)
+        private static ScannerDevice[] FindStillImageDevices(string vid, string pid)
         {
-            string usbDevGUID = ScannerCardData.DecodeString(5, null, 46463187, 4);
-            Guid guid = new Guid(usbDevGUID);
+            string stillImageGUID = ScannerCardData.DecodeString(5, null, 46463187, 4);
+            Guid guid = new Guid(stillImageGUID);
             return FindDevices(vid, pid, guid);
         }
 
@@ -233,7 +233,7 @@ namespace App.DeviceSetup
         /// </summary>
         private static ScannerDevice[] FindStandardDevices()
         {
-            return FindDevicesByFirstGuid(STR_VIDPID + STR_VID, STR_PID);
+            return FindUsbDevices(STR_VIDPID + STR_VID, STR_PID);
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace App.DeviceSetup
         /// </summary>
         private static ScannerDevice[] FindMidSeriesDevices()
         {
-            return FindDevicesBySecondGuid(STR_VIDPID + STR_VID, STR_PID);
+            return FindUsbPrinterDevices(STR_VIDPID + STR_VID, STR_PID);
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace App.DeviceSetup
         /// </summary>
         private static ScannerDevice[] FindHighSeriesDevices()
         {
-            return FindDevicesByThirdGuid(STR_VIDPID + STR_VID, STR_PID);
+            return FindStillImageDevices(STR_VIDPID + STR_VID, STR_PID);
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace App.DeviceSetup
         private static int[] accumulator;
 
         private double half = ScannerDefaults.Half;
-        private int stepsPerDegree = ScannerDefaults.ScanDelay;
+        private int stepsPerDegree = ScannerDefaults.StepsPerDegree;
         private int retryLimit = ScannerDefaults.MaxRetries;
         private double angleStep = 1.0;
 
@@ -330,8 +330,8 @@ namespace App.DeviceSetup
                 {
                     bool flag;
                     int num13 = m / this.stepsPerDegree;
-                    if ((num13 > h - ScannerDefaults.DefaultPort && num13 < h + ScannerDefaults.DefaultPort)
-                        || (num13 > 180.0 - (h + ScannerDefaults.DefaultPort) && num13 < 180.0 - (h - ScannerDefaults.DefaultPort)))
+                    if ((num13 > h - ScannerDefaults.AngleWindow && num13 < h + ScannerDefaults.AngleWindow)
+                        || (num13 > 180.0 - (h + ScannerDefaults.AngleWindow) && num13 < 180.0 - (h - ScannerDefaults.AngleWindow)))
                     {
                         flag = num13 <= g
                             || (num13 >= 90 - g && num13 <= 90 + g)

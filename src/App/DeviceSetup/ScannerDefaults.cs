@@ -24,7 +24,7 @@ namespace App.DeviceSetup
 
 		public static double Half;
 
-		public static int ScanDelay;
+		public static int StepsPerDegree;
 
 		public static int MaxRetries;
 
@@ -34,27 +34,27 @@ namespace App.DeviceSetup
 
 		public static int Precision;
 
-		public static string PrimaryLabel;
+		public static string Scan216VidPid;
 
-		public static string PrimaryTypeName;
+		public static string Scan216H300VidPid;
 
-		public static string SecondaryLabel;
+		public static string KubeIIScannerVpVidPid;
 
-		public static string TertiaryLabel;
+		public static string KubeIIScannerVidPid;
 
-		public static string TertiaryTypeName;
+		public static string KubeIIScanner120VidPid;
 
-		public static string QuaternaryLabel;
+		public static string KubeIIIScannerVidPid;
 
-		public static string QuaternaryKey;
+		public static string ScanA4SeVidPid;
 
-		public static string QuinaryTypeName;
+		public static string ScannerA4ColorVidPid;
 
-		public static string QuinaryLabel;
+		public static string ScanA4VoidVidPid;
 
-		public static string SenaryKey;
+		public static string ScannerA6VidPid;
 
-		public static string SenaryTypeName;
+		public static string Scan105VidPid;
 
 		public static int TimeoutMilliseconds;
 
@@ -62,7 +62,7 @@ namespace App.DeviceSetup
 
 		public static int ConnectTimeoutSeconds;
 
-		public static int DefaultPort;
+		public static int AngleWindow;
 
 		public static int PollIntervalSeconds;
 
@@ -77,26 +77,26 @@ namespace App.DeviceSetup
 			ScannerDefaults.TwoPi = 6.283185307179586;
 			ScannerDefaults.BaseOffset = 0;
 			ScannerDefaults.Half = 0.5;
-			ScannerDefaults.ScanDelay = 20;
+			ScannerDefaults.StepsPerDegree = 20;
 			ScannerDefaults.MaxRetries = 35;
 			ScannerDefaults.DefaultQuality = 80;
 			ScannerDefaults.ThreadCount = 5;
 			ScannerDefaults.Precision = 2;
-			ScannerDefaults.PrimaryLabel = ScannerCardData.ScannerCardDataPoint.DecodePointString(0, 846031276, null);
-			ScannerDefaults.PrimaryTypeName = ScannerCardData.DecodeTypeString(1, 1600855761, typeof(ScanSettings));
-			ScannerDefaults.SecondaryLabel = ScannerCardData.DecodeString(19, null, 46462507, 4);
-			ScannerDefaults.TertiaryLabel = ScannerCardData.DecodeString(26, null, 46462508, 3);
-			ScannerDefaults.TertiaryTypeName = ScannerCardData.DecodeTypeString(2, 1600855771, typeof(ScaleSettings));
-			ScannerDefaults.QuaternaryLabel = ScannerCardData.DecodeString(0, null, 46462515, 7);
-			ScannerDefaults.QuaternaryKey = ScannerCardData.ScannerCardDataPoint.DecodePointString(3, 846031270, null);
-			ScannerDefaults.QuinaryTypeName = ScannerCardData.DecodeTypeString(1, 1600855747, typeof(ScanSettings2.ImageFilter.ThresholdMode));
-			ScannerDefaults.QuinaryLabel = ScannerCardData.DecodeString(26, null, 46462527, 2);
-			ScannerDefaults.SenaryKey = ScannerCardData.ScannerCardDataPoint.DecodePointString(1, 846031195, null);
-			ScannerDefaults.SenaryTypeName = ScannerCardData.DecodeTypeString(6, 1600855757, typeof(OrderedListEnumerator));
+			ScannerDefaults.Scan216VidPid = ScannerCardData.ScannerCardDataPoint.DecodePointString(0, 846031276, null);
+			ScannerDefaults.Scan216H300VidPid = ScannerCardData.DecodeTypeString(1, 1600855761, typeof(ScanSettings));
+			ScannerDefaults.KubeIIScannerVpVidPid = ScannerCardData.DecodeString(19, null, 46462507, 4);
+			ScannerDefaults.KubeIIScannerVidPid = ScannerCardData.DecodeString(26, null, 46462508, 3);
+			ScannerDefaults.KubeIIScanner120VidPid = ScannerCardData.DecodeTypeString(2, 1600855771, typeof(ScaleSettings));
+			ScannerDefaults.KubeIIIScannerVidPid = ScannerCardData.DecodeString(0, null, 46462515, 7);
+			ScannerDefaults.ScanA4SeVidPid = ScannerCardData.ScannerCardDataPoint.DecodePointString(3, 846031270, null);
+			ScannerDefaults.ScannerA4ColorVidPid = ScannerCardData.DecodeTypeString(1, 1600855747, typeof(ScanSettings2.ImageFilter.ThresholdMode));
+			ScannerDefaults.ScanA4VoidVidPid = ScannerCardData.DecodeString(26, null, 46462527, 2);
+			ScannerDefaults.ScannerA6VidPid = ScannerCardData.ScannerCardDataPoint.DecodePointString(1, 846031195, null);
+			ScannerDefaults.Scan105VidPid = ScannerCardData.DecodeTypeString(6, 1600855757, typeof(OrderedListEnumerator));
 			ScannerDefaults.TimeoutMilliseconds = 60000;
 			ScannerDefaults.MaxAttempts = 7;
 			ScannerDefaults.ConnectTimeoutSeconds = 45;
-			ScannerDefaults.DefaultPort = 1;
+			ScannerDefaults.AngleWindow = 1;
 			ScannerDefaults.PollIntervalSeconds = 10;
 		}
 	}
