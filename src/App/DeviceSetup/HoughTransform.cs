@@ -17,87 +17,87 @@ namespace App.DeviceSetup
         private int retryLimit = ScannerDefaults.MaxRetries;
         private double angleStep = 1.0;
 
-        public HoughTransform(int a)
+        public HoughTransform(int degreeSteps)
         {
-            if (a > 0)
+            if (degreeSteps > 0)
             {
-                stepsPerDegree = a;
-                angleStep = (double)(1.0 / stepsPerDegree);
+                stepsPerDegree = degreeSteps;
+                angleStep = 1.0 / stepsPerDegree;
                 angleCount = 180.0 * stepsPerDegree;
                 cosTable = new double[(int)angleCount];
                 sinTable = new double[(int)angleCount];
                 for (int i = 0; i < (int)angleCount; i++)
                 {
-                    double num = (double)angleStep * (double)i * 3.1415926535897931 / 180.0;
-                    cosTable[i] = Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ComputeMathValue(num, 'Č', 344);
-                    sinTable[i] = Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ComputeMathValue(num, 'Ȟ', 587);
+                    double radians = angleStep * i * Math.PI / 180.0;
+                    cosTable[i] = Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ComputeMathValue(radians, 'Č', 344);
+                    sinTable[i] = Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.ComputeMathValue(radians, 'Ȟ', 587);
                 }
             }
         }
 
-        public bool BinarizeBitmap(ref Bitmap a)
+        public bool BinarizeBitmap(ref Bitmap image)
         {
-            int num = 0;
-            int num2 = 0;
+            int topRowDark = 0;
+            int secondRowLight = 0;
             bool result = false;
-            BitmapData bitmapData = a.LockBits(new Rectangle(0, 0, a.Width, a.Height), ImageLockMode.ReadWrite, a.PixelFormat);
-            int bytesPerPixel = Image.GetPixelFormatSize(a.PixelFormat) / 8;
-            int num3 = bitmapData.Stride * a.Height;
+            BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadWrite, image.PixelFormat);
+            int bytesPerPixel = Image.GetPixelFormatSize(image.PixelFormat) / 8;
+            int length = bitmapData.Stride * image.Height;
             IntPtr scan = bitmapData.Scan0;
-            byte[] array = new byte[num3];
-            Marshal.Copy(scan, array, 0, array.Length);
+            byte[] pixels = new byte[length];
+            Marshal.Copy(scan, pixels, 0, pixels.Length);
             int stride = bitmapData.Stride;
             for (int i = 0; i < 2; i++)
             {
                 int offset = i * stride;
                 for (int j = 0; j < stride; j += bytesPerPixel)
                 {
-                    byte value = array[offset + j];
+                    byte value = pixels[offset + j];
                     if (i == 0)
                     {
                         if (!GdiBitmapOps.IsLight(value, 127))
                         {
-                            num++;
+                            topRowDark++;
                         }
                     }
                     else if (GdiBitmapOps.IsLight(value, 127))
                     {
-                        num2++;
+                        secondRowLight++;
                     }
                 }
             }
-            float num4 = 100 * num / a.Width;
-            float num5 = 100 * num2 / a.Width;
-            if (num4 >= 99f && num5 >= 99f)
+            float topRowDarkPercent = 100 * topRowDark / image.Width;
+            float secondRowLightPercent = 100 * secondRowLight / image.Width;
+            if (topRowDarkPercent >= 99f && secondRowLightPercent >= 99f)
             {
                 for (int j = 0; j < stride; j += bytesPerPixel)
                 {
-                    array[j] = 0;
-                    array[j + 1] = 0;
-                    array[j + 2] = 0;
+                    pixels[j] = 0;
+                    pixels[j + 1] = 0;
+                    pixels[j + 2] = 0;
                 }
-                Marshal.Copy(array, 0, scan, array.Length);
+                Marshal.Copy(pixels, 0, scan, pixels.Length);
                 result = true;
             }
-            a.UnlockBits(bitmapData);
+            image.UnlockBits(bitmapData);
             return result;
         }
 
-        public void FillBackground(ref Bitmap a, int b)
+        public void FillBackground(ref Bitmap image, int height)
         {
-            using (Graphics graphics = Graphics.FromImage(a))
+            using (Graphics graphics = Graphics.FromImage(image))
             {
                 using (SolidBrush solidBrush = new SolidBrush(Nini.Ini.IniItem.GetBrushColor(194, 158)))
                 {
-                    graphics.FillRectangle(solidBrush, new Rectangle(0, 0, a.Width, b));
+                    graphics.FillRectangle(solidBrush, new Rectangle(0, 0, image.Width, height));
                 }
             }
         }
 
-        public void CropBitmap(ref Bitmap a, ref int b, ref int c)
+        public void CropBitmap(ref Bitmap image, ref int left, ref int top)
         {
             ProjectionTracker tracker = new ProjectionTracker();
-            tracker.Projection = ImageTransforms.WrapBitmap(a);
+            tracker.Projection = ImageTransforms.WrapBitmap(image);
             tracker.topAngle = 0.0;
             tracker.bottomAngle = 0.0;
             tracker.leftAngle = 0.0;
@@ -114,270 +114,268 @@ namespace App.DeviceSetup
 				new Action(tracker.UpdateLeft)
 			};
             Custom.CeScannerAPI.CeScannerAPIException.RunActionsInParallel(actions, '\u001d', 102);
-            int num = tracker.Projection.Width / ScaleSettings.ScaledOffsetZ;
-            int num2 = tracker.Projection.Height / ScaleSettings.ScaledOffsetZ;
-            tracker.left -= num;
+            int marginX = tracker.Projection.Width / ScaleSettings.ScaledOffsetZ;
+            int marginY = tracker.Projection.Height / ScaleSettings.ScaledOffsetZ;
+            tracker.left -= marginX;
             if (tracker.left < 0)
             {
                 tracker.left = 0;
             }
-            tracker.top -= num2;
+            tracker.top -= marginY;
             if (tracker.top < 0)
             {
                 tracker.top = 0;
             }
-            tracker.right += num;
+            tracker.right += marginX;
             if (tracker.right > tracker.Projection.Width)
             {
                 tracker.right = tracker.Projection.Width;
             }
-            tracker.bottom += num2;
+            tracker.bottom += marginY;
             if (tracker.bottom > tracker.Projection.Height)
             {
                 tracker.bottom = tracker.Projection.Height;
             }
-            float dPIX = (float)a.HorizontalResolution;
-            float dPIY = (float)a.VerticalResolution;
+            float dPIX = image.HorizontalResolution;
+            float dPIY = image.VerticalResolution;
             Rectangle rect = new Rectangle(tracker.left, tracker.top, tracker.right - tracker.left, tracker.bottom - tracker.top);
-            a = a.Clone(rect, a.PixelFormat);
-            a.SetResolution(dPIX, dPIY);
-            b = tracker.left;
-            c = tracker.top;
+            image = image.Clone(rect, image.PixelFormat);
+            image.SetResolution(dPIX, dPIY);
+            left = tracker.left;
+            top = tracker.top;
         }
 
-        public float EstimateSkew(Bitmap a, int b, int c, int d, HoughTransform.ScanMode e, int f, double g, int h)
+        public float EstimateSkew(Bitmap image, int stepX, int stepY, int d, HoughTransform.ScanMode mode, int tolerance, double expectedAngle, int lineFactor)
         {
             float result = 0f;
-            int width = a.Width;
-            int height = a.Height;
-            int num = 0;
-            int num2 = 0;
-            Point[] array = this.CollectEdgePoints(a, b, c, e, h);
-            int num3 = 0;
-            int[] array2 = this.BuildAccumulator(array, ref num, ref num2, width, height, d, f, g, ref num3);
-            if (num3 < 4)
+            int width = image.Width;
+            int height = image.Height;
+            int angles = 0;
+            int distances = 0;
+            Point[] points = this.CollectEdgePoints(image, stepX, stepY, mode, lineFactor);
+            int maxVotes = 0;
+            int[] cells = this.BuildAccumulator(points, ref angles, ref distances, width, height, d, tolerance, expectedAngle, ref maxVotes);
+            if (maxVotes < 4)
             {
-                num3 = 4;
+                maxVotes = 4;
             }
-            HoughTransform.ScanParameters[] array3 = FindPeakLines(num3 / 2, array2, num, num2, width, height);
-            result = ComputeSkewAngle(array3, width, height);
+            HoughTransform.ScanParameters[] peaks = FindPeakLines(maxVotes / 2, cells, angles, distances, width, height);
+            result = ComputeSkewAngle(peaks, width, height);
             return result;
         }
 
-        private Point[] CollectEdgePoints(Bitmap a, int b, int c, HoughTransform.ScanMode d, int f)
+        private Point[] CollectEdgePoints(Bitmap image, int stepX, int stepY, HoughTransform.ScanMode mode, int lineFactor)
         {
-            List<Point> list = new List<Point>();
-            BitmapData bitmapData = a.LockBits(new Rectangle(0, 0, a.Width, a.Height), ImageLockMode.ReadOnly, a.PixelFormat);
-            int num = Image.GetPixelFormatSize(a.PixelFormat) / 8;
-            byte[] array = new byte[bitmapData.Stride * a.Height];
-            Marshal.Copy(bitmapData.Scan0, array, 0, array.Length);
+            List<Point> points = new List<Point>();
+            BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, image.PixelFormat);
+            int bytesPerPixel = Image.GetPixelFormatSize(image.PixelFormat) / 8;
+            byte[] pixels = new byte[bitmapData.Stride * image.Height];
+            Marshal.Copy(bitmapData.Scan0, pixels, 0, pixels.Length);
             int stride = bitmapData.Stride;
-            a.UnlockBits(bitmapData);
-            if (d == HoughTransform.ScanMode.Horizontal || d == HoughTransform.ScanMode.Diagonal)
+            image.UnlockBits(bitmapData);
+            if (mode == HoughTransform.ScanMode.Horizontal || mode == HoughTransform.ScanMode.Diagonal)
             {
-                HoughTransform.ScanRun[] array2 = new HoughTransform.ScanRun[a.Height];
-                for (int i = 0; i < a.Height; i++)
+                HoughTransform.ScanRun[] rowRuns = new HoughTransform.ScanRun[image.Height];
+                for (int i = 0; i < image.Height; i++)
                 {
-                    array2[i] = new HoughTransform.ScanRun();
+                    rowRuns[i] = new HoughTransform.ScanRun();
                 }
-                for (int i = 0; i < a.Height; i += c * f)
+                for (int i = 0; i < image.Height; i += stepY * lineFactor)
                 {
-                    for (int j = 0; j < a.Width; j += b)
+                    for (int j = 0; j < image.Width; j += stepX)
                     {
-                        HoughTransform.ScanRun run = array2[i];
-                        byte b2 = array[stride * i + j * num];
-                        if (!GdiBitmapOps.IsLight(b2, 127))
+                        HoughTransform.ScanRun run = rowRuns[i];
+                        byte value = pixels[stride * i + j * bytesPerPixel];
+                        if (!GdiBitmapOps.IsLight(value, 127))
                         {
-                            if (run.Color == 16777215)
+                            if (run.First == 16777215)
                             {
-                                run.Color = j;
+                                run.First = j;
                             }
                         }
-                        int mirrored = a.Width - 1 - j;
-                        b2 = array[stride * i + mirrored * num];
-                        if (!GdiBitmapOps.IsLight(b2, 127))
+                        int mirrored = image.Width - 1 - j;
+                        value = pixels[stride * i + mirrored * bytesPerPixel];
+                        if (!GdiBitmapOps.IsLight(value, 127))
                         {
-                            if (run.Label == -1)
+                            if (run.Last == -1)
                             {
-                                run.Label = mirrored;
+                                run.Last = mirrored;
                             }
                         }
-                        array2[i] = run;
-                        if (run.Label != -1 && run.Color != 16777215)
+                        rowRuns[i] = run;
+                        if (run.Last != -1 && run.First != 16777215)
                         {
                             break;
                         }
                     }
                 }
-                for (int k = 0; k < a.Height; k += c)
+                for (int k = 0; k < image.Height; k += stepY)
                 {
-                    HoughTransform.ScanRun run = array2[k];
-                    if (run.Color == 16777215 && run.Label < 0)
+                    HoughTransform.ScanRun run = rowRuns[k];
+                    if (run.First == 16777215 && run.Last < 0)
                     {
                         continue;
                     }
-                    if (run.Color == 16777215)
+                    if (run.First == 16777215)
                     {
-                        run.Color = 0;
+                        run.First = 0;
                     }
-                    if (run.Label < 0)
+                    if (run.Last < 0)
                     {
-                        run.Label = a.Width - 1;
+                        run.Last = image.Width - 1;
                     }
-                    list.Add(new Point(run.Color, k));
-                    list.Add(new Point(run.Label, k));
+                    points.Add(new Point(run.First, k));
+                    points.Add(new Point(run.Last, k));
                 }
             }
-            if (d == HoughTransform.ScanMode.Vertical || d == HoughTransform.ScanMode.Diagonal)
+            if (mode == HoughTransform.ScanMode.Vertical || mode == HoughTransform.ScanMode.Diagonal)
             {
-                HoughTransform.ScanRun[] array3 = new HoughTransform.ScanRun[a.Width];
-                for (int k = 0; k < a.Width; k++)
+                HoughTransform.ScanRun[] columnRuns = new HoughTransform.ScanRun[image.Width];
+                for (int k = 0; k < image.Width; k++)
                 {
-                    array3[k] = new HoughTransform.ScanRun();
+                    columnRuns[k] = new HoughTransform.ScanRun();
                 }
-                for (int l = 0; l < a.Width; l += b * f)
+                for (int l = 0; l < image.Width; l += stepX * lineFactor)
                 {
-                    for (int k = 0; k < a.Height; k += c)
+                    for (int k = 0; k < image.Height; k += stepY)
                     {
-                        HoughTransform.ScanRun run = array3[l];
-                        byte b2 = array[stride * k + l * num];
-                        if (!GdiBitmapOps.IsLight(b2, 127))
+                        HoughTransform.ScanRun run = columnRuns[l];
+                        byte value = pixels[stride * k + l * bytesPerPixel];
+                        if (!GdiBitmapOps.IsLight(value, 127))
                         {
-                            if (run.Color == 16777215)
+                            if (run.First == 16777215)
                             {
-                                run.Color = k;
+                                run.First = k;
                             }
                         }
-                        int mirrored = a.Height - 1 - k;
-                        b2 = array[stride * mirrored + l * num];
-                        if (!GdiBitmapOps.IsLight(b2, 127))
+                        int mirrored = image.Height - 1 - k;
+                        value = pixels[stride * mirrored + l * bytesPerPixel];
+                        if (!GdiBitmapOps.IsLight(value, 127))
                         {
-                            if (run.Label == -1)
+                            if (run.Last == -1)
                             {
-                                run.Label = mirrored;
+                                run.Last = mirrored;
                             }
                         }
-                        array3[l] = run;
-                        if (run.Label != -1 && run.Color != 16777215)
+                        columnRuns[l] = run;
+                        if (run.Last != -1 && run.First != 16777215)
                         {
                             break;
                         }
                     }
                 }
-                for (int k = 0; k < a.Width; k += b)
+                for (int k = 0; k < image.Width; k += stepX)
                 {
-                    HoughTransform.ScanRun run = array3[k];
-                    if (run.Color == 16777215 && run.Label < 0)
+                    HoughTransform.ScanRun run = columnRuns[k];
+                    if (run.First == 16777215 && run.Last < 0)
                     {
                         continue;
                     }
-                    if (run.Color == 16777215)
+                    if (run.First == 16777215)
                     {
-                        run.Color = 0;
+                        run.First = 0;
                     }
-                    if (run.Label < 0)
+                    if (run.Last < 0)
                     {
-                        run.Label = a.Height - 1;
+                        run.Last = image.Height - 1;
                     }
-                    list.Add(new Point(k, run.Color));
-                    list.Add(new Point(k, run.Label));
+                    points.Add(new Point(k, run.First));
+                    points.Add(new Point(k, run.Last));
                 }
             }
-            List<Point> list2 = new List<Point>();
-            foreach (Point current in list)
+            List<Point> uniquePoints = new List<Point>();
+            foreach (Point current in points)
             {
-                if (!list2.Contains(current))
+                if (!uniquePoints.Contains(current))
                 {
-                    list2.Add(current);
+                    uniquePoints.Add(current);
                 }
             }
-            list2.Sort(new Comparison<Point>(HoughTransform.ComparePoints));
+            uniquePoints.Sort(new Comparison<Point>(HoughTransform.ComparePoints));
             if (StatusLogger.MinimumLevel >= StatusLogger.LevelFatal)
             {
-                Bitmap bitmap = GdiBitmapOps.CloneBitmap(a);
+                Bitmap bitmap = GdiBitmapOps.CloneBitmap(image);
                 Pen pen = new Pen(Color.Red, 3f);
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {
-                    for (int m = 0; m < list2.Count; m++)
+                    for (int m = 0; m < uniquePoints.Count; m++)
                     {
-                        graphics.DrawRectangle(pen, list2[m].X, list2[m].Y, 1, 1);
+                        graphics.DrawRectangle(pen, uniquePoints[m].X, uniquePoints[m].Y, 1, 1);
                     }
                 }
                 StatusLogger.LogImage(StatusLogger.LevelAll, bitmap, Custom.CeScannerAPI.ScannerCardData.DecodeString(18, null, 46463888, 8));
             }
-            Point[] result = list2.ToArray();
+            Point[] result = uniquePoints.ToArray();
             return result;
         }
 
-        private int[] BuildAccumulator(Point[] a, ref int b, ref int c, int d, int e, int f, int g, double h, ref int i)
+        private int[] BuildAccumulator(Point[] points, ref int angles, ref int distances, int width, int height, int f, int tolerance, double expectedAngle, ref int maxVotes)
         {
-            int num = d;
-            int num2 = e;
-            int num3 = (num2 > num) ? num2 : num;
-            double num4 = Nini.Util.OrderedList.ComputeRoot(2.0, 654, '˵') * num3 / 2.0;
-            int num5 = (int)(num4 * 2.0);
-            int num6 = (int)this.angleCount;
-            accumulator = new int[num5 * num6];
-            double num7 = num / 2;
-            double num8 = num2 / 2;
-            int num12 = 0;
-            for (int k = 0; k < a.Length; k++)
+            int maxSide = (height > width) ? height : width;
+            double maxDistance = Nini.Util.OrderedList.ComputeRoot(2.0, 654, '˵') * maxSide / 2.0;
+            int distanceCount = (int)(maxDistance * 2.0);
+            int angleSteps = (int)this.angleCount;
+            accumulator = new int[distanceCount * angleSteps];
+            double centerX = width / 2;
+            double centerY = height / 2;
+            int mostVotes = 0;
+            for (int k = 0; k < points.Length; k++)
             {
-                Point point = a[k];
-                double num9 = (double)(Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref point, 'Ǉ', 455) - num7);
-                double num10 = (double)(Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref point, 'Ƒ', 400) - num8);
+                Point point = points[k];
+                double x = Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref point, 'Ǉ', 455) - centerX;
+                double y = Custom.CeScannerAPI.CeScannerAPIException.GetPointAxis(ref point, 'Ƒ', 400) - centerY;
                 for (int m = 0; m < this.angleCount; m++)
                 {
-                    bool flag;
-                    int num13 = m / this.stepsPerDegree;
-                    if ((num13 > h - ScannerDefaults.AngleWindow && num13 < h + ScannerDefaults.AngleWindow)
-                        || (num13 > 180.0 - (h + ScannerDefaults.AngleWindow) && num13 < 180.0 - (h - ScannerDefaults.AngleWindow)))
+                    bool inWindow;
+                    int degrees = m / this.stepsPerDegree;
+                    if ((degrees > expectedAngle - ScannerDefaults.AngleWindow && degrees < expectedAngle + ScannerDefaults.AngleWindow)
+                        || (degrees > 180.0 - (expectedAngle + ScannerDefaults.AngleWindow) && degrees < 180.0 - (expectedAngle - ScannerDefaults.AngleWindow)))
                     {
-                        flag = num13 <= g
-                            || (num13 >= 90 - g && num13 <= 90 + g)
-                            || (num13 >= 180 - g && num13 <= 180);
+                        inWindow = degrees <= tolerance
+                            || (degrees >= 90 - tolerance && degrees <= 90 + tolerance)
+                            || (degrees >= 180 - tolerance && degrees <= 180);
                     }
                     else
                     {
-                        flag = false;
+                        inWindow = false;
                     }
-                    if (flag)
+                    if (inWindow)
                     {
-                        double num14 = (float)num9 * (float)cosTable[m] + (float)num10 * (float)sinTable[m];
-                        int num15 = (int)(Nini.Util.ArgvParser.RoundValue(num14 + num4, 428, 'Ǯ') * this.angleCount) + m;
-                        if (num15 < accumulator.Length)
+                        double distance = (float)x * (float)cosTable[m] + (float)y * (float)sinTable[m];
+                        int cell = (int)(Nini.Util.ArgvParser.RoundValue(distance + maxDistance, 428, 'Ǯ') * this.angleCount) + m;
+                        if (cell < accumulator.Length)
                         {
-                            accumulator[num15]++;
-                            if (accumulator[num15] > num12)
+                            accumulator[cell]++;
+                            if (accumulator[cell] > mostVotes)
                             {
-                                num12 = accumulator[num15];
+                                mostVotes = accumulator[cell];
                             }
                         }
                     }
                 }
             }
-            b = num6;
-            c = num5;
-            i = num12;
+            angles = angleSteps;
+            distances = distanceCount;
+            maxVotes = mostVotes;
             return accumulator;
         }
 
-        private HoughTransform.ScanParameters[] FindPeakLines(int a, int[] b, int c, int d, int e, int f)
+        private HoughTransform.ScanParameters[] FindPeakLines(int threshold, int[] cells, int angles, int distances, int width, int height)
         {
             List<HoughTransform.ScanParameters> list = new List<HoughTransform.ScanParameters>();
-            for (int distance = 0; distance < d; distance++)
+            for (int distance = 0; distance < distances; distance++)
             {
-                for (int m = 0; m < c; m++)
+                for (int angleIndex = 0; angleIndex < angles; angleIndex++)
                 {
-                    int votes = b[distance * c + m];
-                    bool peak = votes >= a;
+                    int votes = cells[distance * angles + angleIndex];
+                    bool peak = votes >= threshold;
                     for (int dy = -1; dy <= 1 && peak; dy++)
                     {
                         for (int dx = -1; dx <= 1 && peak; dx++)
                         {
                             int y = distance + dy;
-                            int x = m + dx;
-                            if (y >= 0 && y < d && x >= 0 && x < c && b[y * c + x] > votes)
+                            int x = angleIndex + dx;
+                            if (y >= 0 && y < distances && x >= 0 && x < angles && cells[y * angles + x] > votes)
                             {
                                 peak = false;
                             }
@@ -386,7 +384,7 @@ namespace App.DeviceSetup
                     if (peak)
                     {
                         HoughTransform.ScanParameters line = new HoughTransform.ScanParameters();
-                        line.Angle = m * this.angleStep;
+                        line.Angle = angleIndex * this.angleStep;
                         line.Limit = votes;
                         list.Add(line);
                     }
@@ -395,11 +393,11 @@ namespace App.DeviceSetup
             return list.ToArray();
         }
 
-        private static float ComputeSkewAngle(HoughTransform.ScanParameters[] a, int b, int c)
+        private static float ComputeSkewAngle(HoughTransform.ScanParameters[] peaks, int width, int height)
         {
             double sum = 0.0;
             int votes = 0;
-            foreach (HoughTransform.ScanParameters line in a)
+            foreach (HoughTransform.ScanParameters line in peaks)
             {
                 double nearest = Math.Round(line.Angle / 90.0) * 90.0;
                 sum += (line.Angle - nearest) * line.Limit;
@@ -438,37 +436,37 @@ namespace App.DeviceSetup
 
         internal sealed class ScanRun
         {
-            private int color;
-            private int label;
+            private int first;
+            private int last;
 
-            public int Color
+            public int First
             {
                 get
                 {
-                    return this.color;
+                    return this.first;
                 }
                 set
                 {
-                    this.color = value;
+                    this.first = value;
                 }
             }
 
-            public int Label
+            public int Last
             {
                 get
                 {
-                    return this.label;
+                    return this.last;
                 }
                 set
                 {
-                    this.label = value;
+                    this.last = value;
                 }
             }
 
             public ScanRun()
             {
-                this.Color = 16777215;
-                this.Label = -1;
+                this.First = 16777215;
+                this.Last = -1;
             }
         }
 
