@@ -91,7 +91,7 @@ namespace App.DeviceSetup
                     green = System.Math.Min(255, green);
                     blue = System.Math.Max(blue, 0);
                     blue = System.Math.Min(255, blue);
-                    bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb((int)(byte)red, (int)(byte)green, (int)(byte)blue));
+                    bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb((byte)red, (byte)green, (byte)blue));
                 }
             }
         }
@@ -361,7 +361,7 @@ namespace App.DeviceSetup
             {
                 if (graphics != null)
                 {
-                    ((System.IDisposable)graphics).Dispose();
+                    graphics.Dispose();
                 }
             }
 
@@ -390,7 +390,7 @@ namespace App.DeviceSetup
             {
                 if (graphics != null)
                 {
-                    ((System.IDisposable)graphics).Dispose();
+                    graphics.Dispose();
                 }
             }
 
@@ -576,15 +576,14 @@ namespace App.DeviceSetup
 
                 if (stream != null)
                 {
-                    ((System.IDisposable)stream).Dispose();
+                    stream.Dispose();
                 }
             }
         }
 
         public static System.Drawing.Bitmap BitmapFromRawGray(byte[] data, int width, int height)
         {
-            System.Drawing.Bitmap bitmap = null;
-            bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             int y = 0;
             while (y < height)
             {
@@ -604,8 +603,7 @@ namespace App.DeviceSetup
 
         public static System.Drawing.Bitmap BitmapFromNullableBytes(byte?[] data, int width, int height)
         {
-            System.Drawing.Bitmap bitmap = null;
-            bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
             {
                 int y = 0;
                 while (y < height)
@@ -687,13 +685,11 @@ namespace App.DeviceSetup
                 {
                     if (graphics != null)
                     {
-                        ((System.IDisposable)graphics).Dispose();
+                        graphics.Dispose();
                     }
                 }
 
-                float horizontalResolution = source.HorizontalResolution;
-                float verticalResolution = source.VerticalResolution;
-                copy.SetResolution(horizontalResolution, verticalResolution);
+                copy.SetResolution(source.HorizontalResolution, source.VerticalResolution);
                 return copy;
             }
 
@@ -748,9 +744,7 @@ namespace App.DeviceSetup
 
         public static bool IsLight(byte value, byte threshold = 127)
         {
-            byte current = value;
-            byte limit = threshold;
-            if (current < limit)
+            if (value < threshold)
             {
                 return false;
 

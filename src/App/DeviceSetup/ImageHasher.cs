@@ -60,7 +60,7 @@ namespace App.DeviceSetup
 			{
 				if (sha1 != null)
 				{
-					((IDisposable)sha1).Dispose();
+					sha1.Dispose();
 				}
 			}
 			return result;

@@ -29,44 +29,44 @@ namespace App.DeviceSetup
         {
         }
 
-        public static ImageData WrapBitmap(Bitmap a)
+        public static ImageData WrapBitmap(Bitmap bitmap)
         {
             ImageData data = new ImageData();
-            data.Wrap(a);
+            data.Wrap(bitmap);
             return data;
         }
 
-        public static Bitmap RotateBitmap(Bitmap a, double angle, bool stretch, bool matchResolution)
+        public static Bitmap RotateBitmap(Bitmap image, double angle, bool stretch, bool matchResolution)
         {
             if (stretch)
             {
-                int stretchedHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, '͓', 774) * 1.016);
-                Bitmap stretched = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ĝ', 329), stretchedHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'Ä', 162));
+                int stretchedHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(image, '͓', 774) * 1.016);
+                Bitmap stretched = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'ĝ', 329), stretchedHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(image, 'Ä', 162));
                 using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(stretched, 'ʒ', 724))
                 {
                     Custom.CeScannerAPI.ScannerCardData.SetInterpolationMode<Graphics>(graphics, InterpolationMode.NearestNeighbor, 961, 'υ');
-                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ɼ', 552), stretchedHeight, 'ɤ', 579);
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, image, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'ɼ', 552), stretchedHeight, 'ɤ', 579);
                 }
-                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 118, 73), 240, 227);
-                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 66, 39);
-                a = GdiBitmapOps.CloneBitmap(stretched);
+                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(stretched, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 211, 237), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 118, 73), 240, 227);
+                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(image, 66, 39);
+                image = GdiBitmapOps.CloneBitmap(stretched);
                 stretched.Dispose();
             }
             if (matchResolution)
             {
-                int scaledHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ί', 991) * Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 233, 215) / Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 606, 609));
-                Bitmap scaled = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ø', 172), scaledHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(a, 'ɸ', 542));
+                int scaledHeight = (int)(Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'Ί', 991) * Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 233, 215) / Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 606, 609));
+                Bitmap scaled = new Bitmap(Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'ø', 172), scaledHeight, Nini.Ini.IniSectionCollection.GetPixelFormat<Image>(image, 'ɸ', 542));
                 using (Graphics graphics = Custom.CeScannerAPI.CeScannerAPIException.CreateGraphics<Image>(scaled, '\u0089', 207))
                 {
                     Custom.CeScannerAPI.ScannerCardData.SetInterpolationMode<Graphics>(graphics, InterpolationMode.NearestNeighbor, 735, '˛');
-                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, a, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ϡ', 948), scaledHeight, '\u0019', 62);
+                    Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DrawImage<Image, Graphics>(graphics, image, 0, 0, Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'Ϡ', 948), scaledHeight, '\u0019', 62);
                 }
-                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(a, 392, 438), 156, 143);
-                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(a, 470, 435);
-                a = GdiBitmapOps.CloneBitmap(scaled);
+                Nini.Ini.IniSectionCollection.SetResolution<Bitmap>(scaled, Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 590, 624), Nini.Ini.IniSectionCollection.GetImageResolution<Image>(image, 392, 438), 156, 143);
+                Custom.CeScannerAPI.ScannerCardData.ScannerCardDataPoint.DisposeImage<Image>(image, 470, 435);
+                image = GdiBitmapOps.CloneBitmap(scaled);
                 scaled.Dispose();
             }
-            int width = (int)Math.Sqrt((double)(Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Χ', 1011) * Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'ǝ', 393) + Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ę', 333) * Nini.Ini.IniDocument.GetImageDimension<Image>(a, 'Ģ', 375)));
+            int width = (int)Math.Sqrt(Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'Χ', 1011) * Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'ǝ', 393) + Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'Ę', 333) * Nini.Ini.IniDocument.GetImageDimension<Image>(image, 'Ģ', 375));
             int height = width;
             Bitmap rotated = new Bitmap(width, height);
             using (Graphics graphics = Graphics.FromImage(rotated))
@@ -76,14 +76,14 @@ namespace App.DeviceSetup
                 {
                     degrees += 360f;
                 }
-                graphics.TranslateTransform((float)(rotated.Width / 2), (float)(rotated.Height / 2));
+                graphics.TranslateTransform(rotated.Width / 2, rotated.Height / 2);
                 graphics.RotateTransform(degrees);
-                graphics.TranslateTransform((float)(-rotated.Width / 2), (float)(-rotated.Height / 2));
-                graphics.DrawImage(a, (width - a.Width) / 2, (height - a.Height) / 2, a.Width, a.Height);
+                graphics.TranslateTransform(-rotated.Width / 2, -rotated.Height / 2);
+                graphics.DrawImage(image, (width - image.Width) / 2, (height - image.Height) / 2, image.Width, image.Height);
             }
             if (stretch || matchResolution)
             {
-                a.Dispose();
+                image.Dispose();
             }
             return rotated;
         }
@@ -465,14 +465,14 @@ namespace App.DeviceSetup
             }
         }
 
-        public void SetOrientations(Custom.CeScannerAPI.CeScannerAPI.CardOrientation[] a)
+        public void SetOrientations(Custom.CeScannerAPI.CeScannerAPI.CardOrientation[] cardOrientations)
         {
-            orientations = a;
+            orientations = cardOrientations;
         }
 
-        public void SetTolerance(int a)
+        public void SetTolerance(int tolerance)
         {
-            Tolerance = a;
+            Tolerance = tolerance;
         }
 
         public void ResetFrames()

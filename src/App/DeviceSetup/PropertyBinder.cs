@@ -14,7 +14,7 @@ namespace App.DeviceSetup
 
 		private void SetPropertyValue(object target, string propertyName, object value)
 		{
-			if ((object)target == null)
+			if (target == null)
 			{
 				return;
 			}
@@ -36,7 +36,7 @@ namespace App.DeviceSetup
 			if (ScannerCardData.IsGenericType<Type>(propertyType, 481, 450)
 				&& IniSection.IsSameType<Type, Type>(IniWriter.GetGenericTypeDefinition<Type>(propertyType, 'h', '}'), typeof(Nullable<>), '·', 191))
 			{
-				if ((object)value == null
+				if (value == null
 					|| string.IsNullOrWhiteSpace(ScannerCardData.ScannerCardDataPoint.ConvertToString<object>(value, 764, 'ʫ')))
 				{
 					property.SetValue(target, null, null);

@@ -110,7 +110,7 @@ namespace Nini.Ini {
 		/// The index in the destination array.
 		/// </param>
 		public void CopyTo(IniSection[] array, int index) {
-			((ICollection)store.ci).CopyTo((Array)array, index);
+			store.ci.CopyTo(array, index);
 		}
 
 		/// <summary>
