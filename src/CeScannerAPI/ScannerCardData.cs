@@ -26,10 +26,10 @@ namespace Custom.CeScannerAPI {
 		}
 		public string CardName {
 			get {
-				return record.CardName2;
+				return record.CardName;
 			}
 			internal set {
-				record.CardName2 = value;
+				record.CardName = value;
 			}
 		}
 		public CeScannerAPI.CardOrientation Orientation {
@@ -58,16 +58,16 @@ namespace Custom.CeScannerAPI {
 		}
 		public bool? CardIntegrityCheckPassed {
 			get {
-				return record.CardIntegrityCheckPassed2;
+				return record.CardIntegrityCheckPassed;
 			}
 			internal set {
-				record.CardIntegrityCheckPassed2 = value;
+				record.CardIntegrityCheckPassed = value;
 			}
 		}
 		public class ScannerCardDataPoint {
-			public ScannerCardDataPoint(int a, int b, int pos, double dbPerc, int iNumBlack, bool bIsIntoStandardDeviation) {
-				X = a;
-				Y = b;
+			public ScannerCardDataPoint(int x, int y, int pos, double dbPerc, int iNumBlack, bool bIsIntoStandardDeviation) {
+				X = x;
+				Y = y;
 				Position = pos;
 				Percentage = dbPerc;
 				BlackPixels = iNumBlack;
@@ -111,18 +111,18 @@ namespace Custom.CeScannerAPI {
 			}
 			public double Percentage {
 				get {
-					return statistics.Percentage2;
+					return statistics.Percentage;
 				}
 				internal set {
-					statistics.Percentage2 = value;
+					statistics.Percentage = value;
 				}
 			}
 			public bool IsIntoStandardDeviation {
 				get {
-					return statistics.IsIntoStandardDeviation2;
+					return statistics.IsIntoStandardDeviation;
 				}
 				internal set {
-					statistics.IsIntoStandardDeviation2 = value;
+					statistics.IsIntoStandardDeviation = value;
 				}
 			}
 			internal sealed class IniWriterContext {
@@ -139,23 +139,23 @@ namespace Custom.CeScannerAPI {
 			internal static string DecodePointString(int a, int b, object c) {
 				return ScannerCardData.strings[a ^ b];
 			}
-			internal static double ComputeMathValue(double a, char b, int c) {
-				return ((b ^ c) == 84) ? Math.Cos(a) : Math.Sin(a);
+			internal static double ComputeMathValue(double value, char a, int b) {
+				return ((a ^ b) == 84) ? Math.Cos(value) : Math.Sin(value);
 			}
-			internal static void DrawImage<T, U>(Graphics a, Image b, int x, int y, int width, int height, char c, int d) {
-				a.DrawImage(b, x, y, width, height);
+			internal static void DrawImage<T, U>(Graphics graphics, Image image, int x, int y, int width, int height, char a, int b) {
+				graphics.DrawImage(image, x, y, width, height);
 			}
-			internal static void DisposeImage<T>(Image a, int b, int c) {
-				a.Dispose();
+			internal static void DisposeImage<T>(Image image, int a, int b) {
+				image.Dispose();
 			}
-			internal static string ConvertToString<T>(object a, int b, char c) {
-				return a.ToString();
+			internal static string ConvertToString<T>(object value, int a, char b) {
+				return value.ToString();
 			}
 			[StructLayout(LayoutKind.Auto)]
 			internal struct CardRecord {
 				internal int CardId;
-				internal string CardName2;
-				internal bool? CardIntegrityCheckPassed2;
+				internal string CardName;
+				internal bool? CardIntegrityCheckPassed;
 			}
 		}
 		internal sealed class CardListHolder {
@@ -167,8 +167,8 @@ namespace Custom.CeScannerAPI {
 		[StructLayout(LayoutKind.Auto)]
 		internal struct PointStatistics {
 			internal int BlackPixelCount;
-			internal double Percentage2;
-			internal bool IsIntoStandardDeviation2;
+			internal double Percentage;
+			internal bool IsIntoStandardDeviation;
 		}
 		private static readonly Dictionary<int, string> strings = new Dictionary<int, string> {
 			{ 846029265, "" },
@@ -199,27 +199,27 @@ namespace Custom.CeScannerAPI {
 		internal static string DecodeTypeString(int a, int b, Type c) {
 			return strings[a ^ b];
 		}
-		internal static void SetInterpolationMode<T>(Graphics a, InterpolationMode b, int c, char d) {
-			a.InterpolationMode = b;
+		internal static void SetInterpolationMode<T>(Graphics graphics, InterpolationMode mode, int a, char b) {
+			graphics.InterpolationMode = mode;
 		}
-		internal static object GetDictionaryValue(ref DictionaryEntry a, int b, int c) {
-			return a.Value;
+		internal static object GetDictionaryValue(ref DictionaryEntry entry, int a, int b) {
+			return entry.Value;
 		}
-		internal static int IndexOfString<T, U>(string a, string b, int c, int d) {
+		internal static int IndexOfString<T, U>(string text, string value, int a, int b) {
 			//registry names ignore case (Mono's registry keeps them in lower case)
-			return a.IndexOf(b, StringComparison.OrdinalIgnoreCase);
+			return text.IndexOf(value, StringComparison.OrdinalIgnoreCase);
 		}
-		internal static bool StringMatches<T, U>(string a, string b, char c, int d) {
-			return string.Equals(a, b);
+		internal static bool StringMatches<T, U>(string left, string right, char a, int b) {
+			return string.Equals(left, right);
 		}
-		internal static bool PropertiesDiffer<T, U>(PropertyInfo a, PropertyInfo b, int c, char d) {
-			return a != b;
+		internal static bool PropertiesDiffer<T, U>(PropertyInfo left, PropertyInfo right, int a, char b) {
+			return left != right;
 		}
-		internal static Type GetPropertyType<T>(PropertyInfo a, char b, int c) {
-			return a.PropertyType;
+		internal static Type GetPropertyType<T>(PropertyInfo property, char a, int b) {
+			return property.PropertyType;
 		}
-		internal static bool IsGenericType<T>(Type a, int b, int c) {
-			return a.IsGenericType;
+		internal static bool IsGenericType<T>(Type type, int a, int b) {
+			return type.IsGenericType;
 		}
 		internal int SpareCounterA;
 		internal int SpareCounterB;
