@@ -18,7 +18,7 @@ namespace CeScannerExample
 
             int left = 0;
             int top = 0;
-            HoughTransform hough = new HoughTransform(20);
+            HoughTransform hough = new HoughTransform(ScannerDefaults.StepsPerDegree);
             hough.CropBitmap(ref image, ref left, ref top);
             float skew = hough.EstimateSkew(image, 1, 1, 0, HoughTransform.ScanMode.Horizontal, 5, 0.5, 1);
 

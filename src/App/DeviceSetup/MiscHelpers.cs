@@ -14,9 +14,8 @@ namespace App.DeviceSetup {
     /// 要素入れ替え
     /// </summary>
     public static IList<T> Swap<T>(this IList<T> list, int iLeft, int iRight) {
-      int i = iLeft;
-      T temp = list[i];
-      list[i] = list[iRight];
+      T temp = list[iLeft];
+      list[iLeft] = list[iRight];
       list[iRight] = temp;
       return list;
     }
@@ -36,9 +35,9 @@ namespace App.DeviceSetup {
     /// 指定名のアセンブリがロード済みか否かを返します。
     /// </summary>
     /// <returns>ロード済みの場合：true</returns>
-    public static bool IsAssemblyLoaded(string atype) {
-      foreach (Assembly ass in AppDomain.CurrentDomain.GetAssemblies()) {
-        if (!string.Equals(ass.FullName, atype)) {
+    public static bool IsAssemblyLoaded(string assemblyName) {
+      foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
+        if (!string.Equals(assembly.FullName, assemblyName)) {
           continue;
         }
         return true;
