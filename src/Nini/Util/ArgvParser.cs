@@ -27,14 +27,14 @@ namespace Nini.Util
 			string pattern = @"-{1,2}(?<param>[^\s=]+)(=(?<long>"")(?<value>[^""]*)""|='(?<short>)(?<value>[^']*)'|=(?<none>)(?<value>[^\s]*)|!(?<param>[^\s]+)!|\s+(?<long>"")(?<value>[^""]*)""|\s+(?<short>)'(?<value>[^']*)'|(?<none>)(?<value>[^-\s]*))?";
 
 			MatchCollection mc = new Regex(pattern, RegexOptions.Compiled).Matches(args);
-			string[] args2 = new string[mc.Count];
+			string[] parts = new string[mc.Count];
 
 			for (int i = 0; i < mc.Count; ++i)
 			{
-				args2[i] = mc[i].Value.Trim();
+				parts[i] = mc[i].Value.Trim();
 			}
 
-			Parse(args2);
+			Parse(parts);
 		}
 
         /// <summary>
