@@ -146,6 +146,10 @@ namespace CeScannerAPI.Tests
             Assert.Equal(new Size(16, 8), converted.Size);
             AssertPixel(converted, 2, 5, 0, 0, 0);
             AssertPixel(converted, 12, 5, 255, 255, 255);
+
+            Bitmap copy = GdiBitmapOps.CloneBitmap(converted);
+            AssertPixel(copy, 2, 5, 0, 0, 0);
+            AssertPixel(copy, 12, 5, 255, 255, 255);
         }
 
         [Fact]

@@ -644,7 +644,14 @@ namespace App.DeviceSetup
                 {
                     System.Threading.Monitor.Enter(source, ref lockTaken);
                     System.Drawing.Rectangle bounds = new System.Drawing.Rectangle(0, 0, source.Width, source.Height);
-                    copy = new System.Drawing.Bitmap(bounds.Width, bounds.Height, source.PixelFormat);
+                    System.Drawing.Imaging.PixelFormat format = source.PixelFormat;
+
+                    if ((format & System.Drawing.Imaging.PixelFormat.Indexed) != 0)
+                    {
+                        format = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+                    }
+
+                    copy = new System.Drawing.Bitmap(bounds.Width, bounds.Height, format);
                     System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(copy);
                     graphics.DrawImage(source, bounds);
                     graphics.Dispose();
