@@ -32,5 +32,11 @@ namespace CeScannerAPI.Tests
             Assert.Equal("Jane Doe", parser["name"]);
             Assert.Equal("a b", parser["c"]);
         }
+
+        [Fact]
+        public void RepeatedFlagKeepsItsLastValue()
+        {
+            Assert.Equal("b", new ArgvParser(new[] { "--foo=a", "--foo=b" })["foo"]);
+        }
     }
 }

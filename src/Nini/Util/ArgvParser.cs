@@ -73,7 +73,7 @@ namespace Nini.Util
                 else
                 {
                     parameter = part.Groups["param"].Value;
-                    parameters.Add(parameter, part.Groups["value"].Value.Trim(quotes));
+                    parameters[parameter] = part.Groups["value"].Value.Trim(quotes);
                 }
             }
 		}
