@@ -8,6 +8,7 @@ using App.DeviceSetup;
 
 namespace Custom.CeScannerAPI
 {
+    [Serializable]
     public class CeScannerAPIException : Exception
     {
         #region enum_CeScannerAPIError
@@ -104,9 +105,19 @@ namespace Custom.CeScannerAPI
         }
 
         protected CeScannerAPIException(SerializationInfo info, StreamingContext context)
-            : base()
+            : base(info, context)
         {
             errorDescription = "Overloading error constructor";
+            errorDescription = info.GetString("errorDescription");
+            errorCode = (CeScannerAPIError)info.GetValue("errorCode", typeof(CeScannerAPIError));
+        }
+
+        [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("errorDescription", errorDescription);
+            info.AddValue("errorCode", errorCode);
         }
 
         #endregion

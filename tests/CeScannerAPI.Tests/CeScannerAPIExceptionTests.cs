@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization.Formatters.Binary;
 using App.DeviceSetup;
 using Custom.CeScannerAPI;
 using Xunit;
@@ -40,6 +41,20 @@ namespace CeScannerAPI.Tests
                 StatusLogger.MinimumLevel = 0;
                 Trace.Listeners.Remove(listener);
             }
+        }
+
+        [Fact]
+        public void SerializedErrorKeepsItsMessageInnerExceptionAndCode()
+        {
+            var error = new CeScannerAPIException("read failed", new IOException("disk"), CeScannerAPIException.CeScannerAPIError.ERR_READ_FILE_ERROR);
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, error);
+            stream.Position = 0;
+            var copy = (CeScannerAPIException)new BinaryFormatter().Deserialize(stream);
+            Assert.Equal("read failed", copy.Message);
+            Assert.Equal("disk", copy.InnerException.Message);
+            Assert.Equal("read failed", copy.errorDescription);
+            Assert.Equal(CeScannerAPIException.CeScannerAPIError.ERR_READ_FILE_ERROR, copy.CErrorCode);
         }
     }
 }
