@@ -231,8 +231,13 @@ namespace CeScannerAPI.Tests
             var buffer = new byte[25];
             buffer[2 * 5 + 2] = 200;
             Assert.True(GdiBitmapOps.MatchesTemplate(buffer, buffer.Length, 2, 2, 4, 4, 5, 1, 2));
+            Assert.False(GdiBitmapOps.MatchesTemplate(buffer, buffer.Length, 2, 2, 4, 4, 5, 1, 2, 201));
             buffer[1 * 5 + 1] = 200;
             Assert.False(GdiBitmapOps.MatchesTemplate(buffer, buffer.Length, 2, 2, 4, 4, 5, 1, 2));
+
+            var corner = new byte[25];
+            corner[0] = 200;
+            Assert.True(GdiBitmapOps.MatchesTemplate(corner, corner.Length, 0, 0, 4, 4, 5, 1, 2));
         }
     }
 }

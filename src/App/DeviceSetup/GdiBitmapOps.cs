@@ -724,9 +724,9 @@ namespace App.DeviceSetup
                             int index = rowOffset + (column * bytesPerPixel);
                             if (index < length)
                             {
-                                if (index > 0)
+                                if (index >= 0)
                                 {
-                                    if (IsLight(buffer[index], 127))
+                                    if (IsLight(buffer[index], threshold))
                                     {
                                         matches++;
                                     }
