@@ -20,12 +20,20 @@ namespace App.DeviceSetup
 		public static bool TryGetHash(Bitmap bitmap, ref double value)
 		{
 			string hash = ComputeHash(bitmap);
-			if (string.CompareOrdinal(hash, storedHash) == 0)
+			SpinWait.SpinUntil(() => Interlocked.CompareExchange(ref lockFlag, Locked, Unlocked) == Unlocked);
+			try
 			{
-				value = ReadStoredValue();
-				return true;
+				if (string.CompareOrdinal(hash, storedHash) == 0)
+				{
+					value = storedValue;
+					return true;
+				}
+				return false;
 			}
-			return false;
+			finally
+			{
+				Interlocked.Exchange(ref lockFlag, Unlocked);
+			}
 		}
 
 		public static void SaveHash(Bitmap bitmap, double value)
