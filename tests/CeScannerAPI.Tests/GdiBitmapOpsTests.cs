@@ -88,7 +88,9 @@ namespace CeScannerAPI.Tests
         {
             Bitmap image = Filled(2, 1, Color.Black);
             image.SetPixel(1, 0, Color.White);
+            Bitmap original = image;
             GdiBitmapOps.ResizeBilinear(ref image, 4, 1);
+            Assert.Throws<ArgumentException>(() => original.Width);
             Assert.Equal(new Size(4, 1), image.Size);
             AssertPixel(image, 0, 0, 0, 0, 0);
             AssertPixel(image, 1, 0, 127, 127, 127);

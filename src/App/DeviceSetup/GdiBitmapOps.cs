@@ -317,6 +317,7 @@ namespace App.DeviceSetup
                 }
             }
 
+            bitmap.Dispose();
             bitmap = CloneBitmap(resized);
             resized.Dispose();
         }
