@@ -304,6 +304,8 @@ namespace App.DeviceSetup
                     }
                 }
                 StatusLogger.LogImage(StatusLogger.LevelAll, bitmap, Custom.CeScannerAPI.ScannerCardData.DecodeString(18, null, 46463888, 8));
+                pen.Dispose();
+                bitmap.Dispose();
             }
             Point[] result = uniquePoints.ToArray();
             return result;
