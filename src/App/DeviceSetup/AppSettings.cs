@@ -79,7 +79,7 @@ namespace App.DeviceSetup
          */
         public static string[] ListSubKeyNames(RegistryHive hive, string path)
         {
-            RegistryKey baseKey, loopKey;
+            RegistryKey baseKey, loopKey = null;
             String rootPath, foundSubPath;
             int subPathIdx, i;
             String[] foundSubKeys;
@@ -113,17 +113,23 @@ namespace App.DeviceSetup
                     baseKey = Nini.Ini.IniSection.OpenSubKey<string, Microsoft.Win32.RegistryKey>(loopKey, rootPath, 833, '̂');
 
                     foundSubPath = IniSectionCollection.GetKeyName<Microsoft.Win32.RegistryKey>(baseKey, 105, 124);
+                    baseKey.Close();
                     subPathIdx = ScannerCardData.IndexOfString<string, string>(foundSubPath, path, 946, 974);
 
                     subPathIdx += IniWriter.GetStringLength<string>(path, 'ϣ', 954) + 1;
                     foundSubPath = foundSubPath.Substring(subPathIdx); // remove prepended path to have clean sub key
                     ret.Add(foundSubPath);
                 }
-
-                loopKey.Close();
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (loopKey != null)
+                {
+                    loopKey.Close();
+                }
             }
             return ret.ToArray();
         }
