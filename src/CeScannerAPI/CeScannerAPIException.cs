@@ -107,7 +107,6 @@ namespace Custom.CeScannerAPI
         protected CeScannerAPIException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            errorDescription = "Overloading error constructor";
             errorDescription = info.GetString("errorDescription");
             errorCode = (CeScannerAPIError)info.GetValue("errorCode", typeof(CeScannerAPIError));
         }
